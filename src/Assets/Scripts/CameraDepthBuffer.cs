@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class CameraDepthBuffer : MonoBehaviour {
+
+    void Start() {
+        GetComponent<Camera>().depthTextureMode = DepthTextureMode.Depth;
+    }
+}
