@@ -1,0 +1,53 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Starts the example's host on a prefs file of its own and reads what it prints.
+public static class Game
+{
+    public static Shell Start(string prefs = null)
+    {
+        Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", prefs ?? NewPrefs());
+        PlayerPrefs.Forget();
+        return Shell.Start();
+    }
+
+    public static string NewPrefs()
+    {
+        return Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
+    }
+
+    public static string Run(Shell shell, params string[] lines)
+    {
+        TextWriter console = Console.Out;
+        StringWriter output = new StringWriter();
+        Console.SetOut(output);
+        try
+        {
+            foreach (string line in lines)
+            {
+                shell.Execute(line);
+            }
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return output.ToString();
+    }
+
+    public static GameObject Object(string name)
+    {
+        foreach (GameObject go in Host.Objects())
+        {
+            if (go.name == name)
+            {
+                return go;
+            }
+        }
+        return null;
+    }
+}
