@@ -226,12 +226,13 @@ public class Shell
         }
     }
 
-    // The renderer's stand-in: each active object with the tag, and where it is.
+    // The renderer's stand-in: each active object with the tag, where it is, how it is turned, its material.
     public static void Scene(string tag)
     {
         foreach (GameObject go in GameObject.FindGameObjectsWithTag(tag))
         {
-            System.Console.WriteLine(go.name + " " + go.transform.position);
+            MeshRenderer mesh = go.GetComponent<MeshRenderer>();
+            System.Console.WriteLine(go.name + " " + go.transform.position + " turned " + go.transform.rotation.eulerAngles + (mesh == null ? "" : " " + mesh.material.name));
         }
     }
 }

@@ -7,7 +7,7 @@ namespace UnityEngine.UI
     public class Text : Behaviour
     {
         public string text { get; set; } = "";
-        public Color color { get; set; } = Color.black;
+        public Color color { get; set; } = Color.white;
     }
 
     public class Image : Behaviour
