@@ -113,6 +113,7 @@ public class BotWeapon : MonoBehaviour {
                 if (player != null) {
                     if (player.health > 0) {
                         hit.transform.root.GetComponent<Player>().Damage(damage, transform.root.GetComponent<Bot>().username);
+                        manager.ShowDamageIndicator(direction);
                     }
                 } else if (bot != null) {
                     if (bot.health > 0) {

@@ -52,7 +52,7 @@ public class GameManager : MonoBehaviour
 
     void Awake()
     {
-        ZPlayerPrefs.Initialize("ENCRYPTION_PASSWORD", "ENCRYPTION_SALT");
+        ZPlayerPrefs.Initialize("YOUR_PREFS_PASSWORD", "YOUR_PREFS_SALT");
 
         Application.targetFrameRate = 60;
         QualitySettings.vSyncCount = 0;

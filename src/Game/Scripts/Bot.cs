@@ -25,6 +25,7 @@ public class Bot : MonoBehaviour
     {
         manager = GameObject.FindGameObjectWithTag("Manager").GetComponent<GameManager>();
         canGasDamage = true;
+        GenerateUsername();
 
         nameTag.transform.GetChild(0).GetComponent<Text>().text = username;
         nameTag.transform.LookAt(manager.localPlayer.transform);
@@ -40,8 +41,6 @@ public class Bot : MonoBehaviour
         {
             nametagCanvas.alpha = Mathf.Lerp(nametagCanvas.alpha, 1, 6 * Time.deltaTime);
         }
-
-        GenerateUsername();
     } //START
     /*================ START ==========================*/
 
