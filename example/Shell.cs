@@ -21,7 +21,7 @@ public class Shell
     public static Shell Start()
     {
         Host.RegisterScene("Menu", MenuScene.Build);
-        Host.RegisterScene("World", () => { }); //TEMP
+        Host.RegisterScene("World", WorldScene.Build);
         Host.Load("Menu");
         return new Shell();
     }
@@ -97,7 +97,6 @@ public class Shell
                 }
             }
         }
-        Input.touches.Clear();
     }
 
     private void Touch(string[] words)
