@@ -29,43 +29,61 @@ public static class WorldScene
 
     private sealed class Gun
     {
-        public string name;
-        public Weapon.weaponType type;
-        public float range;
-        public float rateOfFire;
-        public int damage;
-        public int magazine;
-        public int totalBullets;
-        public float spread;
-        public float botSpread;
-        public float reloadTime;
-        public Vector2 recoil;
-        public bool attachments;
-        public float aimFovFactor;
-        public float sensitivityFactor;
-        public AudioClip shot;
-        public AudioClip silencedShot;
-        public AudioClip reload;
+        public readonly string name;
+        public readonly Weapon.weaponType type;
+        public readonly float range;
+        public readonly float rateOfFire;
+        public readonly int damage;
+        public readonly int magazine;
+        public readonly int totalBullets;
+        public readonly float spread;
+        public readonly float botSpread;
+        public readonly float reloadTime;
+        public readonly Vector2 recoil;
+        public readonly bool attachments;
+        public readonly float aimFovFactor;
+        public readonly float sensitivityFactor;
+        public readonly AudioClip shot;
+        public readonly AudioClip silencedShot;
+        public readonly AudioClip reload;
+
+        public Gun(string name, Weapon.weaponType type, float range, float rateOfFire, int damage, int magazine, int totalBullets,
+            float spread, float botSpread, float reloadTime, Vector2 recoil, bool attachments, float aimFovFactor, float sensitivityFactor)
+        {
+            this.name = name;
+            this.type = type;
+            this.range = range;
+            this.rateOfFire = rateOfFire;
+            this.damage = damage;
+            this.magazine = magazine;
+            this.totalBullets = totalBullets;
+            this.spread = spread;
+            this.botSpread = botSpread;
+            this.reloadTime = reloadTime;
+            this.recoil = recoil;
+            this.attachments = attachments;
+            this.aimFovFactor = aimFovFactor;
+            this.sensitivityFactor = sensitivityFactor;
+            shot = new AudioClip(name + " Shot");
+            silencedShot = new AudioClip(name + " Silenced Shot");
+            reload = new AudioClip(name + " Reload");
+        }
     }
 
-    // In Make.Weapons order. The sniper rifle fires as a "shotgun": eight rays on one line.
+    // In Make.Weapons order: name, type, range (m), seconds between shots, damage, magazine, bullets
+    // with a picked-up weapon, spread of the player's and of a bot's shots, reload seconds, recoil,
+    // takes attachments, aiming zoom, aiming sensitivity divisor. The sniper rifle fires as a
+    // "shotgun" with almost no spread: eight rays on one line, 80 damage a body hit.
     private static Gun[] Guns()
     {
-        Gun[] guns =
+        return new[]
         {
-            new Gun { name = "Ak-47", type = Weapon.weaponType.automatic, range = 300f, rateOfFire = 0.1f, damage = 25, magazine = 30, totalBullets = 60, spread = 0.02f, botSpread = 0.05f, reloadTime = 2.5f, recoil = new Vector2(0.4f, 1f), attachments = true, aimFovFactor = 20f, sensitivityFactor = 2f },
-            new Gun { name = "M-16", type = Weapon.weaponType.automatic, range = 320f, rateOfFire = 0.085f, damage = 22, magazine = 30, totalBullets = 60, spread = 0.015f, botSpread = 0.04f, reloadTime = 2.2f, recoil = new Vector2(0.3f, 0.8f), attachments = true, aimFovFactor = 20f, sensitivityFactor = 2f },
-            new Gun { name = "Ump-45", type = Weapon.weaponType.automatic, range = 150f, rateOfFire = 0.07f, damage = 18, magazine = 25, totalBullets = 50, spread = 0.025f, botSpread = 0.06f, reloadTime = 2f, recoil = new Vector2(0.3f, 0.6f), attachments = true, aimFovFactor = 15f, sensitivityFactor = 1.6f },
-            new Gun { name = "Sniper Rifle", type = Weapon.weaponType.shotgun, range = 600f, rateOfFire = 1.5f, damage = 10, magazine = 5, totalBullets = 15, spread = 0.002f, botSpread = 0.01f, reloadTime = 3.5f, recoil = new Vector2(3f, 0.5f), attachments = true, aimFovFactor = 40f, sensitivityFactor = 4f },
-            new Gun { name = "M1911", type = Weapon.weaponType.automatic, range = 100f, rateOfFire = 0.25f, damage = 20, magazine = 7, totalBullets = 21, spread = 0.03f, botSpread = 0.06f, reloadTime = 1.6f, recoil = new Vector2(0.3f, 1.2f), attachments = false, aimFovFactor = 10f, sensitivityFactor = 1.4f }
+            new Gun("Ak-47", Weapon.weaponType.automatic, 300f, 0.1f, 25, 30, 60, 0.02f, 0.05f, 2.5f, new Vector2(0.4f, 1f), true, 20f, 2f),
+            new Gun("M-16", Weapon.weaponType.automatic, 320f, 0.085f, 22, 30, 60, 0.015f, 0.04f, 2.2f, new Vector2(0.3f, 0.8f), true, 20f, 2f),
+            new Gun("Ump-45", Weapon.weaponType.automatic, 150f, 0.07f, 18, 25, 50, 0.025f, 0.06f, 2f, new Vector2(0.3f, 0.6f), true, 15f, 1.6f),
+            new Gun("Sniper Rifle", Weapon.weaponType.shotgun, 600f, 1.5f, 10, 5, 15, 0.002f, 0.01f, 3.5f, new Vector2(3f, 0.5f), true, 40f, 4f),
+            new Gun("M1911", Weapon.weaponType.automatic, 100f, 0.25f, 20, 7, 21, 0.03f, 0.06f, 1.6f, new Vector2(0.3f, 1.2f), false, 10f, 1.4f)
         };
-        foreach (Gun gun in guns)
-        {
-            gun.shot = new AudioClip(gun.name + " Shot");
-            gun.silencedShot = new AudioClip(gun.name + " Silenced Shot");
-            gun.reload = new AudioClip(gun.name + " Reload");
-        }
-        return guns;
     }
 
     private static readonly (string name, float x, float z)[] Towns =

@@ -39,6 +39,36 @@ public static class Game
         return output.ToString();
     }
 
+    // From the menu into a match, with the random numbers fixed.
+    public static Shell World(int seed = 1, params string[] menu)
+    {
+        Shell shell = Start();
+        UnityEngine.Random.InitState(seed);
+        Run(shell, "wait 2");
+        Run(shell, menu);
+        Run(shell, "call MenuManager.FindGame", "wait 2");
+        return shell;
+    }
+
+    public static GameManager Manager
+    {
+        get { return Host.Find<GameManager>(); }
+    }
+
+    public static Player Player
+    {
+        get { return Manager.localPlayer.GetComponent<Player>(); }
+    }
+
+    public static void Land(Shell shell)
+    {
+        for (int i = 0; i < 90 && !Player.GetComponent<Parachute>().landed; i++)
+        {
+            Run(shell, "wait 1");
+        }
+        Assert.True(Player.GetComponent<Parachute>().landed);
+    }
+
     public static GameObject Object(string name)
     {
         foreach (GameObject go in Host.Objects())
