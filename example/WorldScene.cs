@@ -125,7 +125,7 @@ public static class WorldScene
         Gun[] guns = Guns();
         Effects effects = BuildEffects();
         Item[] items = BuildItems(guns);
-        Item[] weaponItems = { items[0], items[1], items[2], items[3], items[4] };
+        Item[] weaponItems = Pick(items, Make.Weapons);
 
         GameObject managerObject = new GameObject("Manager");
         managerObject.tag = "Manager";
