@@ -47,8 +47,9 @@ public static class WorldScene
         public readonly AudioClip silencedShot;
         public readonly AudioClip reload;
 
-        public Gun(string name, Weapon.weaponType type, float range, float rateOfFire, int damage, int magazine, int totalBullets,
-            float spread, float botSpread, float reloadTime, Vector2 recoil, bool attachments, float aimFovFactor, float sensitivityFactor)
+        public Gun(string name, Weapon.weaponType type, float range, float rateOfFire, int damage, int magazine,
+            int totalBullets, float spread, float botSpread, float reloadTime, Vector2 recoil, bool attachments,
+            float aimFovFactor, float sensitivityFactor)
         {
             this.name = name;
             this.type = type;
@@ -141,7 +142,8 @@ public static class WorldScene
         manager.hitPlayerHeadshotSound = new AudioClip("Hit Player Headshot");
         manager.painSound = new AudioClip("Pain");
         itemManager.items = Pick(items, "M-16", "Ump-45", "M1911", "Chestplate", "Helmet", "Medkit", "Red Dot", "Silencer");
-        itemManager.rareItems = Pick(items, "Ak-47", "Sniper Rifle", "Heavy Chestplate", "Heavy Helmet", "Medkit", "Acog", "Scope");
+        itemManager.rareItems = Pick(items, "Ak-47", "Sniper Rifle", "Heavy Chestplate", "Heavy Helmet", "Medkit", "Acog",
+            "Scope");
         BuildHud(manager, control, equipment, map);
 
         manager.standbyCamera = Make.Node("Standby Camera", null, new Vector3(0f, 250f, -550f));
@@ -439,7 +441,8 @@ public static class WorldScene
             customizable.defaultPosition = new Vector2(controls[i].x, controls[i].y);
             manager.customizableHudButtons[i] = button;
         }
-        manager.medkitCountText = Label("Medkit Count", manager.customizableHudButtons[6].transform, 40f, 40f, "0");
+        GameObject medkitButton = System.Array.Find(manager.customizableHudButtons, button => button.name == "Medkit Button");
+        manager.medkitCountText = Label("Medkit Count", medkitButton.transform, 40f, 40f, "0");
         Button("Pause Button", hud, 60f, 1040f, "II");
         Button("Map Button", hud, 180f, 1040f, "MAP");
         Button("Equipment Button", hud, 300f, 1040f, "GEAR");
@@ -470,12 +473,13 @@ public static class WorldScene
 
         manager.attachmentsMenu = Make.Ui("Attachments Menu", canvas, 0f, 0f, false);
         string[] attachments = { "Acog", "Red Dot", "Scope", "Silencer" };
+        Transform menu = manager.attachmentsMenu.transform;
         manager.attachmentsButtons = new GameObject[attachments.Length];
         for (int i = 0; i < attachments.Length; i++)
         {
-            manager.attachmentsButtons[i] = Button(attachments[i], manager.attachmentsMenu.transform, 600f + 240f * i, 540f, attachments[i].ToUpper(), false);
+            manager.attachmentsButtons[i] = Button(attachments[i], menu, 600f + 240f * i, 540f, attachments[i].ToUpper(), false);
         }
-        Button("Close Attachments Button", manager.attachmentsMenu.transform, 1820f, 1000f, "X");
+        Button("Close Attachments Button", menu, 1820f, 1000f, "X");
 
         manager.equipment = Make.Ui("Equipment", canvas, 0f, 0f, false);
         Transform screen = manager.equipment.transform;

@@ -69,6 +69,19 @@ public static class Game
         Assert.True(Player.GetComponent<Parachute>().landed);
     }
 
+    // The bots stop in their tracks and hold their fire.
+    public static void Calm()
+    {
+        foreach (BotController bot in Host.Active<BotController>())
+        {
+            bot.enabled = false;
+        }
+        foreach (BotWeapon weapon in Host.Active<BotWeapon>())
+        {
+            weapon.enabled = false;
+        }
+    }
+
     public static GameObject Object(string name)
     {
         foreach (GameObject go in Host.Objects())
