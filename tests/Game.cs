@@ -69,6 +69,27 @@ public static class Game
         Assert.True(Player.GetComponent<Parachute>().landed);
     }
 
+    // The player set down on the ground at once, the bots calmed.
+    public static void Ground(Shell shell)
+    {
+        Calm();
+        Transform player = Player.transform;
+        player.position = new Vector3(player.position.x, Terrain.activeTerrain.SampleHeight(player.position) + 1f, player.position.z);
+        Run(shell, "frames 2");
+    }
+
+    // A copy of an item prefab lying on the ground ahead of the player, the player looking down at it.
+    public static Item Drop(Shell shell, string name)
+    {
+        Item prefab = System.Array.Find(Player.items, item => item.itemName == name);
+        Vector3 at = Player.transform.position + Player.transform.forward * 1.5f;
+        at.y = Terrain.activeTerrain.SampleHeight(at);
+        Item copy = UnityEngine.Object.Instantiate(prefab.gameObject, at, Quaternion.identity).GetComponent<Item>();
+        Player.GetComponent<Look>().currentRotation.x = 50f;
+        Run(shell, "frames 2");
+        return copy;
+    }
+
     // The bots stop in their tracks and hold their fire.
     public static void Calm()
     {

@@ -73,4 +73,36 @@ public class WorldTests
             Assert.True(data.GetSteepness(tree.position.x, tree.position.z) < generation.cliffSteepness);
         }
     }
+
+    private static Vector3 Find(int texture)
+    {
+        for (float x = -400f; x < 400f; x += 2f)
+        {
+            for (float z = -400f; z < 400f; z += 2f)
+            {
+                Vector3 p = new Vector3(x, 0f, z);
+                if (TerrainSurface.GetMainTexture(p) == texture && TerrainSurface.GetMainTexture(p + new Vector3(2f, 0f, 2f)) == texture)
+                {
+                    p.y = Terrain.activeTerrain.SampleHeight(p) + 1f;
+                    return p;
+                }
+            }
+        }
+        return Vector3.zero;
+    }
+
+    [Fact]
+    public void FootstepsSoundByTheSurfaceUnderfoot()
+    {
+        Shell shell = Game.World();
+        Game.Land(shell);
+        Game.Calm();
+        AudioSource source = Game.Player.GetComponent<AudioSource>();
+        Game.Player.transform.position = Find(2);
+        Game.Run(shell, "touch 0 began 300 300", "touch 0 moved 1 1", "frames 3");
+        Assert.StartsWith("Concrete Step", source.clip.name);
+        Game.Player.transform.position = Find(1);
+        Game.Run(shell, "wait 0.6");
+        Assert.StartsWith("Grass Step", source.clip.name);
+    }
 }

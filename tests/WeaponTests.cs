@@ -1,0 +1,154 @@
+using UnityEngine;
+using Xunit;
+
+public class WeaponTests
+{
+    private static WeaponsManager Weapons
+    {
+        get { return Game.Player.playerCamera.transform.GetChild(0).GetComponent<WeaponsManager>(); }
+    }
+
+    [Fact]
+    public void PickingUpFillsTheSlotsGearMedkitsAndAttachments()
+    {
+        Shell shell = Game.World();
+        Game.Ground(shell);
+        GameManager manager = Game.Manager;
+        Game.Drop(shell, "Ak-47");
+        Assert.True(manager.pickUp.activeSelf);
+        Assert.Equal("Ak-47", manager.pickUpText.text);
+        Game.Run(shell, "call ControlManager.Pickup", "frames 2");
+        Assert.Equal("Ak-47", Weapons.primaryWeapon.name);
+        Assert.Contains("Weapon Ammo: \"30/60\"", Game.Run(shell, "show"));
+
+        Game.Drop(shell, "M-16");
+        Assert.Equal("Mr-16", manager.pickUpText.text);
+        Game.Run(shell, "call ControlManager.Pickup", "frames 2");
+        Assert.Equal("M-16", Weapons.secondaryWeapon.name);
+        Assert.Equal(Weapons.secondaryWeapon, Weapons.currentWeapon);
+        Assert.Contains("Weapon Name: \"Mr-16\"", Game.Run(shell, "show"));
+        Game.Drop(shell, "M-16");
+        Game.Run(shell, "call ControlManager.Pickup", "frames 1");
+        Assert.Equal(120, Weapons.secondaryWeapon.GetComponent<Weapon>().totalBullets);
+
+        Game.Drop(shell, "Ump-45");
+        Assert.Equal("Pmu-45", manager.pickUpText.text);
+        Game.Run(shell, "call ControlManager.Pickup", "frames 1");
+        Assert.Equal("Ump-45", Weapons.secondaryWeapon.name);
+        Assert.Equal("Ak-47", Weapons.primaryWeapon.name);
+        Assert.Contains(GameObject.FindGameObjectsWithTag("Item"), i => i.name == "M-16(Clone)" && i.GetComponent<WeaponItem>().totalBullets == 120);
+
+        foreach (string gear in new[] { "Chestplate", "Heavy Helmet", "Medkit", "Medkit", "Acog" })
+        {
+            Game.Drop(shell, gear);
+            Game.Run(shell, "call ControlManager.Pickup", "frames 1");
+        }
+        Assert.Equal(new Vector2(1f, 2f), Game.Player.gear);
+        Assert.Equal(2, Game.Player.medkitCount);
+        string screen = Game.Run(shell, "call GameManager.ShowEquipment", "frames 1", "show");
+        Assert.Contains("Chestplate Icon", screen);
+        Assert.Contains("Heavy Helmet Icon", screen);
+        Assert.DoesNotContain("  Helmet Icon", screen);
+        Game.Run(shell, "call GameManager.HideEquipment", "call GameManager.ShowAttachmentsMenu");
+        Assert.True(Game.Object("Acog").activeSelf);
+        Assert.False(Game.Object("Scope").activeSelf);
+    }
+
+    private static Weapon Arm(Shell shell, string name)
+    {
+        Weapons.AddWeapon(name, 0, 0);
+        Game.Run(shell, "frames 2");
+        Weapon weapon = Game.Player.currentWeapon;
+        weapon.totalBullets = 60;
+        return weapon;
+    }
+
+    // A calm bot standing ahead of the player, the player's shots level with its head or spine.
+    private static Bot Target(string bone, float distance)
+    {
+        Bot bot = Host.Find<Bot>();
+        Vector3 p = Game.Player.transform.position;
+        bot.transform.position = new Vector3(p.x + 0.15f, p.y + (bone == "Head" ? -0.3f : 0.45f), p.z + distance);
+        bot.health = 100;
+        return bot;
+    }
+
+    private static int Count(string name)
+    {
+        int count = 0;
+        foreach (GameObject go in Host.Objects())
+        {
+            count += go.name == name ? 1 : 0;
+        }
+        return count;
+    }
+
+    [Fact]
+    public void FiringHitsABotUntilItIsKilled()
+    {
+        Shell shell = Game.World();
+        Game.Ground(shell);
+        Weapon weapon = Arm(shell, "Ak-47");
+        Bot bot = Target("Spine", 5f);
+        Game.Run(shell, "call ControlManager.ActionPress", "frames 1");
+        Assert.Equal(29, weapon.currentMagazine);
+        Assert.Equal(75, bot.health);
+        Assert.Equal(1, Count("Bullet Tracer(Clone)"));
+        Assert.Equal(1, Count("Blood(Clone)"));
+        Game.Run(shell, "wait 0.3");
+        Assert.True(Game.Manager.hitMarker.activeSelf);
+        Game.Run(shell, "wait 0.3", "call ControlManager.ActionRelease");
+
+        Assert.True(bot == null);
+        Assert.Equal(1, Game.Manager.playersKilled);
+        Assert.Equal(1, ZPlayerPrefs.GetInt("Players Killed"));
+        Assert.Contains("Kill Feed: \"KILLED " + bot.username + "\"", Game.Run(shell, "show"));
+        Assert.Contains("Weapon Ammo: \"" + weapon.currentMagazine + "/60\"", Game.Run(shell, "show"));
+
+        Game.Player.GetComponent<Look>().currentRotation.x = 60f;
+        Game.Run(shell, "wait 1", "call ControlManager.ActionPress", "frames 1", "call ControlManager.ActionRelease");
+        Assert.Equal(1, Count("Dirt Bullet Hole(Clone)"));
+        Game.Run(shell, "wait 5.1");
+        Assert.Equal(0, Count("Dirt Bullet Hole(Clone)"));
+    }
+
+    [Fact]
+    public void AShotgunShotIsEightPelletsForOneBullet()
+    {
+        Shell shell = Game.World();
+        Game.Ground(shell);
+        Weapon weapon = Arm(shell, "Sniper Rifle");
+        Assert.Equal(Weapon.weaponType.shotgun, weapon.type);
+        Game.Run(shell, "call ControlManager.ActionPress", "frames 1", "call ControlManager.ActionRelease");
+        Assert.Equal(weapon.magazineSize - 1, weapon.currentMagazine);
+        Assert.Equal(8, Count("Bullet Tracer(Clone)"));
+    }
+
+    [Fact]
+    public void DamageFollowsTheBodyPartAndTheArmour()
+    {
+        Shell shell = Game.World();
+        Game.Ground(shell);
+        Weapon weapon = Arm(shell, "Ak-47");
+        (string bone, int gear, int damage)[] cases =
+        {
+            ("Head", -1, 50), ("Head", 2, 30), ("Head", 3, 25), ("Spine", -1, 25), ("Spine", 0, 20), ("Spine", 1, 12)
+        };
+        foreach ((string bone, int gear, int damage) in cases)
+        {
+            Bot bot = Target(bone, 3f);
+            foreach (GameObject piece in new[] { bot.chestPlate, bot.heavyChestPlate, bot.helmet, bot.heavyHelmet })
+            {
+                piece.SetActive(false);
+            }
+            if (gear >= 0)
+            {
+                bot.EquipGear(gear);
+            }
+            int headshots = ZPlayerPrefs.GetInt("Headshots");
+            Game.Run(shell, "call ControlManager.ActionPress", "frames 1", "call ControlManager.ActionRelease", "wait 1");
+            Assert.Equal(100 - damage, bot.health);
+            Assert.Equal(headshots + (bone == "Head" ? 1 : 0), ZPlayerPrefs.GetInt("Headshots"));
+        }
+    }
+}
