@@ -151,4 +151,90 @@ public class WeaponTests
             Assert.Equal(headshots + (bone == "Head" ? 1 : 0), ZPlayerPrefs.GetInt("Headshots"));
         }
     }
+
+    [Fact]
+    public void ReloadAimSwitchAndAttachments()
+    {
+        Shell shell = Game.World();
+        Game.Ground(shell);
+        Weapon ak = Arm(shell, "Ak-47");
+        Game.Run(shell, "call ControlManager.ActionPress", "wait 0.4", "call ControlManager.ActionRelease", "frames 1");
+        int fired = 30 - ak.currentMagazine;
+        Assert.InRange(fired, 3, 6);
+        Game.Run(shell, "call ControlManager.Reload", "frames 1");
+        Assert.True(ak.reloading);
+        Game.Run(shell, "wait " + ak.reloadTime);
+        Assert.Equal(30, ak.currentMagazine);
+        Assert.Equal(60 - fired, ak.totalBullets);
+
+        ak.currentMagazine = 0;
+        Game.Run(shell, "frames 1");
+        Assert.True(ak.reloading);
+        Game.Run(shell, "wait " + ak.reloadTime);
+        Assert.Equal(30, ak.currentMagazine);
+
+        Look look = Game.Player.GetComponent<Look>();
+        Camera view = Game.Player.weaponCamera;
+        float fov = view.fieldOfView, sensitivity = look.sensitivity;
+        Game.Run(shell, "call ControlManager.Aim", "wait 1");
+        Assert.Equal(fov - ak.aimFovFactor, view.fieldOfView, 1);
+        Assert.Equal(sensitivity / ak.sensitivityFactor, look.sensitivity, 3);
+        Assert.False(Game.Manager.crosshair.activeSelf);
+        ak.currentMagazine = 10;
+        Game.Run(shell, "call ControlManager.Reload", "frames 2");
+        Assert.False(Game.Manager.GetComponent<ControlManager>().aiming);
+        Game.Run(shell, "wait " + ak.reloadTime);
+        Assert.True(Game.Manager.crosshair.activeSelf);
+
+        Weapons.AddWeapon("M1911", 7, 21);
+        Game.Run(shell, "frames 2", "call ControlManager.SwitchWeapons", "frames 1");
+        Assert.Equal(ak, Game.Player.currentWeapon);
+        Assert.False(Weapons.secondaryWeapon.activeSelf);
+        Game.Run(shell, "call GameManager.ShowAttachmentsMenu", "call GameManager.EquipAcogSight", "call GameManager.EquipRedDot");
+        Assert.True(Game.Manager.attachmentsMenu.activeSelf);
+        Assert.True(ak.redDotSight.activeSelf && !ak.acogSight.activeSelf);
+        Game.Run(shell, "call GameManager.EquipScope", "call GameManager.EquipSilencer", "call GameManager.HideAttachmentsMenu");
+        Assert.True(ak.scopeSight.activeSelf && !ak.redDotSight.activeSelf && ak.silencer.activeSelf);
+        Game.Run(shell, "call ControlManager.ActionPress", "frames 1", "call ControlManager.ActionRelease");
+        Assert.Equal(ak.silencedShotSound, ak.GetComponent<AudioSource>().clip);
+        Assert.Equal(50f, ak.GetComponent<AudioSource>().maxDistance);
+    }
+
+    [Fact]
+    public void ReloadTakesWhatIsLeftWhenTheSpareBulletsRunShort()
+    {
+        Shell shell = Game.World();
+        Game.Ground(shell);
+        Weapon ak = Arm(shell, "Ak-47");
+        ak.currentMagazine = 20;
+        ak.totalBullets = 5;
+        Game.Run(shell, "call ControlManager.Reload", "wait " + (ak.reloadTime + 0.1f));
+        Assert.Equal(25, ak.currentMagazine);
+        Assert.Equal(0, ak.totalBullets);
+        ak.currentMagazine = 0;
+        Game.Run(shell, "wait 4");
+        Assert.False(ak.reloading);
+        Assert.Equal(0, ak.currentMagazine);
+    }
+
+    [Fact]
+    public void AMedkitHealsTwentyUpToAHundred()
+    {
+        Shell shell = Game.World();
+        Game.Ground(shell);
+        Player player = Game.Player;
+        player.health = 50;
+        player.medkitCount = 2;
+        Game.Run(shell, "call ControlManager.Medkit");
+        Assert.Equal(70, player.health);
+        Assert.Equal(1, player.medkitCount);
+        player.health = 95;
+        Game.Run(shell, "call ControlManager.Medkit", "frames 1");
+        Assert.Equal(100, player.health);
+        Assert.Contains("Medkit Count: \"0\"", Game.Run(shell, "show"));
+        player.health = 40;
+        Game.Run(shell, "call ControlManager.Medkit");
+        Assert.Equal(40, player.health);
+        Assert.Equal(0, player.medkitCount);
+    }
 }
