@@ -247,8 +247,21 @@ public static class WorldScene
                 point.tag = "Item Spawn Point";
                 point.transform.position = OnGround(terrain, x + radius * Mathf.Cos(angle), z + radius * Mathf.Sin(angle));
             }
+            Building("Wall", "Concrete", town.transform, OnGround(terrain, x, z + 19f), new Vector3(8f, 3f, 0.4f));
+            Building("Container", "Metal", town.transform, OnGround(terrain, x, z - 19f), new Vector3(6f, 2.6f, 2.4f));
         }
         return towns;
+    }
+
+    // A building's box standing on the ground, on the default layer: it stops shots and walking bots.
+    private static void Building(string name, string tag, Transform town, Vector3 ground, Vector3 size)
+    {
+        GameObject building = Make.Node(name, town, Vector3.zero);
+        building.tag = tag;
+        building.transform.position = ground;
+        BoxCollider box = building.AddComponent<BoxCollider>();
+        box.center = new Vector3(0f, size.y / 2f, 0f);
+        box.size = size;
     }
 
     private static Vector3 OnGround(Terrain terrain, float x, float z)

@@ -90,6 +90,42 @@ public static class Game
         return copy;
     }
 
+    // Every bot but one gone: the one left faces the player alone.
+    public static Bot Duel()
+    {
+        Bot left = null;
+        foreach (Bot bot in Host.Active<Bot>())
+        {
+            if (left == null)
+            {
+                left = bot;
+            }
+            else
+            {
+                UnityEngine.Object.Destroy(bot.gameObject);
+            }
+        }
+        left.GetComponent<BotController>().enabled = true;
+        foreach (GameObject weapon in left.GetComponent<BotController>().weaponsManager.weapons)
+        {
+            weapon.GetComponent<BotWeapon>().enabled = true;
+        }
+        return left;
+    }
+
+    // A bot's gear: none, or the one piece Bot.EquipGear puts on.
+    public static void Dress(Bot bot, int gear)
+    {
+        foreach (GameObject piece in new[] { bot.chestPlate, bot.heavyChestPlate, bot.helmet, bot.heavyHelmet })
+        {
+            piece.SetActive(false);
+        }
+        if (gear >= 0)
+        {
+            bot.EquipGear(gear);
+        }
+    }
+
     // The bots stop in their tracks and hold their fire.
     public static void Calm()
     {

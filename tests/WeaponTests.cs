@@ -104,10 +104,29 @@ public class WeaponTests
         Assert.Equal(1, ZPlayerPrefs.GetInt("Players Killed"));
         Assert.Contains("Kill Feed: \"KILLED " + bot.username + "\"", Game.Run(shell, "show"));
         Assert.Contains("Weapon Ammo: \"" + weapon.currentMagazine + "/60\"", Game.Run(shell, "show"));
+    }
 
-        Game.Player.GetComponent<Look>().currentRotation.x = 60f;
-        Game.Run(shell, "wait 1", "call ControlManager.ActionPress", "frames 1", "call ControlManager.ActionRelease");
-        Assert.Equal(1, Count("Dirt Bullet Hole(Clone)"));
+    [Fact]
+    public void MissesLeaveHolesByTheSurface()
+    {
+        Shell shell = Game.World();
+        Game.Ground(shell);
+        Arm(shell, "Ak-47");
+        Look look = Game.Player.GetComponent<Look>();
+        Transform wall = Game.Object("Wall").transform, container = Game.Object("Container").transform;
+        (Vector3 at, float turn, float pitch, string hole)[] cases =
+        {
+            (wall.position + new Vector3(0f, 1f, -3f), 0f, 0f, "Concrete Bullet Hole(Clone)"),
+            (container.position + new Vector3(0f, 1f, 4f), 180f, 0f, "Metal Bullet Hole(Clone)"),
+            (wall.position + new Vector3(0f, 1f, -3f), 0f, 60f, "Dirt Bullet Hole(Clone)")
+        };
+        foreach ((Vector3 at, float turn, float pitch, string hole) in cases)
+        {
+            Game.Player.transform.position = at;
+            look.currentRotation = new Vector2(pitch, turn);
+            Game.Run(shell, "wait 1", "call ControlManager.ActionPress", "frames 1", "call ControlManager.ActionRelease");
+            Assert.Equal(1, Count(hole));
+        }
         Game.Run(shell, "wait 5.1");
         Assert.Equal(0, Count("Dirt Bullet Hole(Clone)"));
     }
@@ -137,14 +156,7 @@ public class WeaponTests
         foreach ((string bone, int gear, int damage) in cases)
         {
             Bot bot = Target(bone, 3f);
-            foreach (GameObject piece in new[] { bot.chestPlate, bot.heavyChestPlate, bot.helmet, bot.heavyHelmet })
-            {
-                piece.SetActive(false);
-            }
-            if (gear >= 0)
-            {
-                bot.EquipGear(gear);
-            }
+            Game.Dress(bot, gear);
             int headshots = ZPlayerPrefs.GetInt("Headshots");
             Game.Run(shell, "call ControlManager.ActionPress", "frames 1", "call ControlManager.ActionRelease", "wait 1");
             Assert.Equal(100 - damage, bot.health);
