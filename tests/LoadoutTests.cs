@@ -43,6 +43,12 @@ public class LoadoutTests
         Quaternion before = loadout.weapons[0].transform.parent.rotation;
         Game.Run(shell, "touch 0 began 900 500", "touch 0 moved 12 0", "frames 10", "touch 0 ended", "frames 1");
         Assert.True(Quaternion.Angle(before, loadout.weapons[0].transform.parent.rotation) > 5f);
+
+        Game.Run(shell, "call MenuManager.FindGame", "wait 2");
+        Game.Ground(shell);
+        Game.Player.playerCamera.transform.GetChild(0).GetComponent<WeaponsManager>().AddWeapon("Ak-47", 30, 60);
+        Game.Run(shell, "frames 2");
+        Assert.Equal("Forest", Game.Player.currentWeapon.GetComponent<WeaponSkinManager>().weaponMesh.material.name);
     }
 
     [Fact]

@@ -84,5 +84,7 @@ public class MenuTests
         Assert.Equal("Menu", Host.sceneName);
         Game.Run(shell, "wait 2");
         Assert.Equal("World", Host.sceneName);
+        Game.Run(shell, "call GameManager.OnLeftRoom", "frames 1");
+        Assert.Equal("Menu", Host.sceneName);
     }
 }

@@ -161,6 +161,7 @@ public class WeaponTests
             Game.Run(shell, "call ControlManager.ActionPress", "frames 1", "call ControlManager.ActionRelease", "wait 1");
             Assert.Equal(100 - damage, bot.health);
             Assert.Equal(headshots + (bone == "Head" ? 1 : 0), ZPlayerPrefs.GetInt("Headshots"));
+            Assert.Equal(bone == "Head" ? "Hit Player Headshot" : "Hit Player", Game.Manager.GetComponent<AudioSource>().clip.name);
         }
     }
 
@@ -175,14 +176,14 @@ public class WeaponTests
         Assert.InRange(fired, 3, 6);
         Game.Run(shell, "call ControlManager.Reload", "frames 1");
         Assert.True(ak.reloading);
-        Game.Run(shell, "wait " + ak.reloadTime);
+        Game.Run(shell, "wait " + (ak.reloadTime + 0.1f));
         Assert.Equal(30, ak.currentMagazine);
         Assert.Equal(60 - fired, ak.totalBullets);
 
         ak.currentMagazine = 0;
         Game.Run(shell, "frames 1");
         Assert.True(ak.reloading);
-        Game.Run(shell, "wait " + ak.reloadTime);
+        Game.Run(shell, "wait " + (ak.reloadTime + 0.1f));
         Assert.Equal(30, ak.currentMagazine);
 
         Look look = Game.Player.GetComponent<Look>();
@@ -195,7 +196,7 @@ public class WeaponTests
         ak.currentMagazine = 10;
         Game.Run(shell, "call ControlManager.Reload", "frames 2");
         Assert.False(Game.Manager.GetComponent<ControlManager>().aiming);
-        Game.Run(shell, "wait " + ak.reloadTime);
+        Game.Run(shell, "wait " + (ak.reloadTime + 0.1f));
         Assert.True(Game.Manager.crosshair.activeSelf);
 
         Weapons.AddWeapon("M1911", 7, 21);

@@ -22,6 +22,8 @@ public class WorldTests
         Assert.All(items, item => Assert.Contains(points, p => Vector3.Distance(p.transform.position, item.transform.position) < 1f));
         Assert.Equal(0.6f, Terrain.activeTerrain.detailObjectDensity);
         Assert.Equal(1920, Screen.width);
+        Assert.Equal(1000f, Host.Find<NetworkScopeCamera>().GetComponent<Camera>().farClipPlane);
+        Assert.Equal(DepthTextureMode.Depth, Game.Player.playerCamera.GetComponent<Camera>().depthTextureMode);
 
         Game.Land(shell);
         Terrain terrain = Terrain.activeTerrain;
