@@ -72,18 +72,19 @@ public static class WorldScene
     }
 
     // In Make.Weapons order: name, type, range (m), seconds between shots, damage, magazine, bullets
-    // with a picked-up weapon, spread of the player's and of a bot's shots, reload seconds, recoil,
+    // with a picked-up weapon, spread of the player's and of a bot's shots (bots engage at a third of
+    // the range), reload seconds, recoil,
     // takes attachments, aiming zoom, aiming sensitivity divisor. The sniper rifle fires as a
     // "shotgun" with almost no spread: eight rays on one line, 80 damage a body hit.
     private static Gun[] Guns()
     {
         return new[]
         {
-            new Gun("Ak-47", Weapon.weaponType.automatic, 300f, 0.1f, 25, 30, 60, 0.02f, 0.05f, 2.5f, new Vector2(0.4f, 1f), true, 20f, 2f),
-            new Gun("M-16", Weapon.weaponType.automatic, 320f, 0.085f, 22, 30, 60, 0.015f, 0.04f, 2.2f, new Vector2(0.3f, 0.8f), true, 20f, 2f),
-            new Gun("Ump-45", Weapon.weaponType.automatic, 150f, 0.07f, 18, 25, 50, 0.025f, 0.06f, 2f, new Vector2(0.3f, 0.6f), true, 15f, 1.6f),
-            new Gun("Sniper Rifle", Weapon.weaponType.shotgun, 600f, 1.5f, 10, 5, 15, 0.002f, 0.01f, 3.5f, new Vector2(3f, 0.5f), true, 40f, 4f),
-            new Gun("M1911", Weapon.weaponType.automatic, 100f, 0.25f, 20, 7, 21, 0.03f, 0.06f, 1.6f, new Vector2(0.3f, 1.2f), false, 10f, 1.4f)
+            new Gun("Ak-47", Weapon.weaponType.automatic, 300f, 0.1f, 25, 30, 60, 0.02f, 0.1f, 2.5f, new Vector2(0.4f, 1f), true, 20f, 2f),
+            new Gun("M-16", Weapon.weaponType.automatic, 320f, 0.085f, 22, 30, 60, 0.015f, 0.08f, 2.2f, new Vector2(0.3f, 0.8f), true, 20f, 2f),
+            new Gun("Ump-45", Weapon.weaponType.automatic, 150f, 0.07f, 18, 25, 50, 0.025f, 0.12f, 2f, new Vector2(0.3f, 0.6f), true, 15f, 1.6f),
+            new Gun("Sniper Rifle", Weapon.weaponType.shotgun, 600f, 1.5f, 10, 5, 15, 0.002f, 0.02f, 3.5f, new Vector2(3f, 0.5f), true, 40f, 4f),
+            new Gun("M1911", Weapon.weaponType.automatic, 100f, 0.25f, 20, 7, 21, 0.03f, 0.12f, 1.6f, new Vector2(0.3f, 1.2f), false, 10f, 1.4f)
         };
     }
 
@@ -745,7 +746,7 @@ public static class WorldScene
         weapon.muzzleFlash.enabled = false;
         weapon.bulletSpawn = muzzle.transform;
         weapon.type = (BotWeapon.weaponType)(int)gun.type;
-        weapon.range = gun.range;
+        weapon.range = gun.range / 3f;
         weapon.rateOfFire = gun.rateOfFire;
         weapon.currentRate = gun.rateOfFire;
         weapon.damage = gun.damage;

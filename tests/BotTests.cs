@@ -29,12 +29,12 @@ public class BotTests
         Vector3 p = Game.Player.transform.position;
         (float distance, float slowest, float fastest, BotController.State state)[] cases =
         {
-            (200f, 2f, 4f, BotController.State.Crouching), (100f, 1f, 2f, BotController.State.Walking), (40f, 1f, 1f, BotController.State.Idle)
+            (0.7f, 2f, 4f, BotController.State.Crouching), (0.4f, 1f, 2f, BotController.State.Walking), (0.15f, 1f, 1f, BotController.State.Idle)
         };
         foreach ((float distance, float slowest, float fastest, BotController.State state) in cases)
         {
             Game.Player.transform.position = new Vector3(p.x, 90f, p.z);
-            bot.transform.position = new Vector3(p.x, 90f, p.z + distance);
+            bot.transform.position = new Vector3(p.x, 90f, p.z + distance * weapons.currentWeapon.GetComponent<BotWeapon>().range);
             Game.Run(shell, "frames 3");
             BotWeapon weapon = bot.currentWeapon;
             Assert.True(weapon.shooting);
