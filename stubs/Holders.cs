@@ -73,25 +73,9 @@ namespace UnityEngine
             bools[name] = value;
         }
 
-        // False for a parameter never set.
-        public bool GetBool(string name)
-        {
-            return bools.TryGetValue(name, out bool value) && value;
-        }
-
         public void SetLayerWeight(int layerIndex, float weight)
         {
             layerWeights[layerIndex] = weight;
-        }
-
-        // A layer never set weighs 0, except the base layer (0), which weighs 1.
-        public float GetLayerWeight(int layerIndex)
-        {
-            if (layerWeights.TryGetValue(layerIndex, out float weight))
-            {
-                return weight;
-            }
-            return layerIndex == 0 ? 1f : 0f;
         }
     }
 

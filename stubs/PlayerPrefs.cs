@@ -163,25 +163,6 @@ namespace UnityEngine
             }
         }
 
-        public static void DeleteKey(string key)
-        {
-            lock (gate)
-            {
-                Remove(Current(), key);
-            }
-        }
-
-        public static void DeleteAll()
-        {
-            lock (gate)
-            {
-                Store s = Current();
-                s.ints.Clear();
-                s.floats.Clear();
-                s.strings.Clear();
-            }
-        }
-
         // Writes the prefs to the file (through a temporary file), creating its directory;
         // a failure is printed, as Unity goes on without saving.
         public static void Save()

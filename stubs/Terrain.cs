@@ -20,7 +20,6 @@ namespace UnityEngine
         private float[,,] m_Alphamaps;
 
         private int m_DetailResolution = 64;
-        private int m_DetailResolutionPerPatch = 8;
         private System.Collections.Generic.Dictionary<int, int[,]> m_DetailLayers = new System.Collections.Generic.Dictionary<int, int[,]>();
 
         private TreeInstance[] m_TreeInstances = new TreeInstance[0];
@@ -80,21 +79,6 @@ namespace UnityEngine
                     m_Heights[ty, tx] = Mathf.Clamp(heights[y, x], 0f, 1f);
                 }
             }
-        }
-
-        public float[,] GetHeights(int xBase, int yBase, int width, int height)
-        {
-            float[,] result = new float[Mathf.Max(height, 0), Mathf.Max(width, 0)];
-            int last = m_HeightmapResolution - 1;
-            for (int y = 0; y < height; y++)
-            {
-                int sy = Mathf.Clamp(yBase + y, 0, last);
-                for (int x = 0; x < width; x++)
-                {
-                    result[y, x] = m_Heights[sy, Mathf.Clamp(xBase + x, 0, last)];
-                }
-            }
-            return result;
         }
 
         // World-units height at sample x (along world X), y (along world Z).
@@ -259,15 +243,9 @@ namespace UnityEngine
             get { return m_DetailResolution; }
         }
 
-        public int detailResolutionPerPatch
-        {
-            get { return m_DetailResolutionPerPatch; }
-        }
-
         public void SetDetailResolution(int detailResolution, int resolutionPerPatch)
         {
             m_DetailResolution = Mathf.Max(detailResolution, 0);
-            m_DetailResolutionPerPatch = Mathf.Max(resolutionPerPatch, 1);
             m_DetailLayers.Clear();
         }
 
