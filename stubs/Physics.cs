@@ -422,12 +422,9 @@ namespace UnityEngine
         }
     }
 
-    public class CharacterController : Collider
+    // A vertical capsule that Move keeps on the ground.
+    public class CharacterController : CapsuleCollider
     {
-        public Vector3 center = Vector3.zero;
-        public float radius = 0.5f;
-        public float height = 2f;
-
         private bool m_IsGrounded;
         private Vector3 m_Velocity;
 
@@ -477,23 +474,6 @@ namespace UnityEngine
             get { return transform.position + center; }
         }
 
-        internal override bool Contains(Vector3 point)
-        {
-            Vector3 bottom;
-            Vector3 top;
-            float r;
-            CapsuleShape(transform, center, radius, height, out bottom, out top, out r);
-            return CapsuleContains(point, bottom, top, r);
-        }
-
-        internal override bool Raycast(Vector3 origin, Vector3 dir, float maxDistance, out float distance, out Vector3 normal)
-        {
-            Vector3 bottom;
-            Vector3 top;
-            float r;
-            CapsuleShape(transform, center, radius, height, out bottom, out top, out r);
-            return RaycastCapsule(origin, dir, maxDistance, bottom, top, r, out distance, out normal);
-        }
     }
 
     public class Rigidbody : Component
