@@ -166,6 +166,54 @@ namespace UnityEngine
             return axis == 0 ? v.x : (axis == 1 ? v.y : v.z);
         }
 
+        // Clips a ray to an axis-aligned box: where it enters and leaves within maxDistance, and the
+        // normal of the face it enters by (zero when the origin is inside the box).
+        internal static bool ClipToBox(Vector3 origin, Vector3 dir, Vector3 min, Vector3 max, float maxDistance, out float tEnter, out float tExit, out Vector3 enterNormal)
+        {
+            tEnter = 0f;
+            tExit = maxDistance;
+            enterNormal = Vector3.zero;
+            for (int axis = 0; axis < 3; axis++)
+            {
+                float o = Axis(origin, axis);
+                float d = Axis(dir, axis);
+                float lo = Axis(min, axis);
+                float hi = Axis(max, axis);
+                if (Mathf.Abs(d) < 1e-12f)
+                {
+                    if (o < lo || o > hi)
+                    {
+                        return false;
+                    }
+                    continue;
+                }
+                float t1 = (lo - o) / d;
+                float t2 = (hi - o) / d;
+                float sign = -1f;
+                if (t1 > t2)
+                {
+                    float tmp = t1;
+                    t1 = t2;
+                    t2 = tmp;
+                    sign = 1f;
+                }
+                if (t1 > tEnter)
+                {
+                    tEnter = t1;
+                    enterNormal = new Vector3(axis == 0 ? sign : 0f, axis == 1 ? sign : 0f, axis == 2 ? sign : 0f);
+                }
+                if (t2 < tExit)
+                {
+                    tExit = t2;
+                }
+                if (tEnter > tExit)
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
         // Sphere centres and radius of a vertical capsule on a transform (radius scaled by the larger
         // horizontal scale, height by the vertical one).
         internal static void CapsuleShape(Transform t, Vector3 center, float radius, float height, out Vector3 bottom, out Vector3 top, out float r)
@@ -212,58 +260,9 @@ namespace UnityEngine
             Vector3 min;
             Vector3 max;
             GetBox(out min, out max);
-
-            float tEnter = 0f;
-            float tExit = maxDistance;
-            int enterAxis = -1;
-            float enterSign = 0f;
-            for (int axis = 0; axis < 3; axis++)
-            {
-                float o = Axis(origin, axis);
-                float d = Axis(dir, axis);
-                float lo = Axis(min, axis);
-                float hi = Axis(max, axis);
-                if (Mathf.Abs(d) < 1e-12f)
-                {
-                    if (o < lo || o > hi)
-                    {
-                        return false;
-                    }
-                    continue;
-                }
-                float t1 = (lo - o) / d;
-                float t2 = (hi - o) / d;
-                float sign = -1f;
-                if (t1 > t2)
-                {
-                    float tmp = t1;
-                    t1 = t2;
-                    t2 = tmp;
-                    sign = 1f;
-                }
-                if (t1 > tEnter)
-                {
-                    tEnter = t1;
-                    enterAxis = axis;
-                    enterSign = sign;
-                }
-                if (t2 < tExit)
-                {
-                    tExit = t2;
-                }
-                if (tEnter > tExit)
-                {
-                    return false;
-                }
-            }
-            if (enterAxis < 0)
-            {
-                // The origin is inside (or on) the box.
-                return false;
-            }
-            distance = tEnter;
-            normal = new Vector3(enterAxis == 0 ? enterSign : 0f, enterAxis == 1 ? enterSign : 0f, enterAxis == 2 ? enterSign : 0f);
-            return true;
+            float tExit;
+            // A ray whose origin is inside (or on) the box enters by no face and misses it.
+            return ClipToBox(origin, dir, min, max, maxDistance, out distance, out tExit, out normal) && normal != Vector3.zero;
         }
     }
 
@@ -322,36 +321,12 @@ namespace UnityEngine
             const float margin = 0.01f;
             Vector3 min = new Vector3(pos.x, pos.y - margin, pos.z);
             Vector3 max = new Vector3(pos.x + size.x, pos.y + Mathf.Max(size.y, 0f) + margin, pos.z + size.z);
-            float tEnter = 0f;
-            float tExit = maxDistance;
-            for (int axis = 0; axis < 3; axis++)
+            float tEnter;
+            float tExit;
+            Vector3 face;
+            if (!ClipToBox(origin, dir, min, max, maxDistance, out tEnter, out tExit, out face))
             {
-                float o = Axis(origin, axis);
-                float d = Axis(dir, axis);
-                float lo = Axis(min, axis);
-                float hi = Axis(max, axis);
-                if (Mathf.Abs(d) < 1e-12f)
-                {
-                    if (o < lo || o > hi)
-                    {
-                        return false;
-                    }
-                    continue;
-                }
-                float t1 = (lo - o) / d;
-                float t2 = (hi - o) / d;
-                if (t1 > t2)
-                {
-                    float tmp = t1;
-                    t1 = t2;
-                    t2 = tmp;
-                }
-                tEnter = Mathf.Max(tEnter, t1);
-                tExit = Mathf.Min(tExit, t2);
-                if (tEnter > tExit)
-                {
-                    return false;
-                }
+                return false;
             }
 
             // March in steps of about half a heightmap cell, then refine by bisection.
