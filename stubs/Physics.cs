@@ -255,8 +255,6 @@ namespace UnityEngine
 
         internal override bool Raycast(Vector3 origin, Vector3 dir, float maxDistance, out float distance, out Vector3 normal)
         {
-            distance = 0f;
-            normal = Vector3.zero;
             Vector3 min;
             Vector3 max;
             GetBox(out min, out max);
