@@ -44,6 +44,44 @@ public class BotTests
     }
 
     [Fact]
+    public void ADescendingBotGlidesToItsTownAndWearsANameTagFacingThePlayer()
+    {
+        Shell shell = Game.World();
+        Game.Calm();
+        Vector3 town = Game.Object("South-West Town").transform.position;
+        Bot bot = Object.Instantiate(Game.Manager.bot, town + new Vector3(60f, 200f, 0f), Quaternion.identity).GetComponent<Bot>();
+        Game.Run(shell, "wait 3");
+        Assert.True(bot.transform.position.x < town.x + 50f);
+        bot.GetComponent<BotController>().enabled = false;
+
+        CanvasGroup tag = bot.nameTag.GetComponent<CanvasGroup>();
+        Assert.True(tag.alpha < 0.1f);
+        Transform player = Game.Player.transform;
+        player.position = bot.transform.position + new Vector3(5f, 0f, 0f);
+        Game.Run(shell, "wait 1");
+        Assert.True(tag.alpha > 0.9f);
+        Assert.True(Vector3.Dot(bot.nameTag.transform.forward, (player.position - bot.nameTag.transform.position).normalized) > 0.99f);
+    }
+
+    [Fact]
+    public void ABotThatCantReachAnItemTakesItOnceAfterSixSeconds()
+    {
+        Shell shell = Game.World();
+        Game.Ground(shell);
+        Bot bot = Host.Find<Bot>();
+        Vector3 at = Game.Player.transform.position + new Vector3(0f, 0f, 20f);
+        at.y = Terrain.activeTerrain.SampleHeight(at);
+        bot.transform.position = at + Vector3.up;
+        bot.GetComponent<Parachute>().landed = true;
+        GameObject medkit = Object.Instantiate(System.Array.Find(bot.items, i => i.itemName == "Medkit").gameObject, at + new Vector3(1f, 5f, 0f), Quaternion.identity);
+        int items = GameObject.FindGameObjectsWithTag("Item").Length;
+        bot.GetComponent<BotController>().enabled = true;
+        Game.Run(shell, "wait 6.5");
+        Assert.True(medkit == null);
+        Assert.Equal(items - 1, GameObject.FindGameObjectsWithTag("Item").Length);
+    }
+
+    [Fact]
     public void AStuckBotTurnsAway()
     {
         Shell shell = Game.World();
@@ -71,12 +109,13 @@ public class BotTests
         Game.Run(shell, "frames 2");
         Vector3 at = bot.transform.position;
         bot.Damage(100, "Spine", Vector3.forward, 10);
+        bot.Damage(2, "Gas", Vector3.zero, 0);
         Game.Run(shell, "frames 2");
         Assert.True(bot == null);
         Assert.Contains("Players Alive: \"19\"", Game.Run(shell, "show"));
-        Assert.Contains(GameObject.FindGameObjectsWithTag("Item"), i => i.name == "Ump-45(Clone)" && Vector3.Distance(i.transform.position, at) < 1.5f);
-        Assert.Contains(GameObject.FindGameObjectsWithTag("Item"), i => i.name == "Helmet(Clone)" && Vector3.Distance(i.transform.position, at) < 1.5f);
-        Assert.NotNull(Game.Object("Dead Body(Clone)"));
+        Assert.Single(GameObject.FindGameObjectsWithTag("Item"), i => i.name == "Ump-45(Clone)" && Vector3.Distance(i.transform.position, at) < 1.5f);
+        Assert.Single(GameObject.FindGameObjectsWithTag("Item"), i => i.name == "Helmet(Clone)" && Vector3.Distance(i.transform.position, at) < 1.5f);
+        Assert.Single(Host.Objects(), o => o.name == "Dead Body(Clone)");
         Game.Run(shell, "wait 10");
         Assert.Null(Game.Object("Dead Body(Clone)"));
     }
@@ -91,6 +130,7 @@ public class BotTests
         shooter.GetComponent<BotController>().weaponsManager.AddWeapon("Ak-47", 30, 60);
         Game.Run(shell, "frames 2");
         BotWeapon weapon = shooter.GetComponent<BotController>().weaponsManager.currentWeapon.GetComponent<BotWeapon>();
+        weapon.type = BotWeapon.weaponType.semiAutomatic;
         (string bone, int gear, int damage)[] cases =
         {
             ("Head", -1, 50), ("Head", 2, 30), ("Head", 3, 25), ("Spine", -1, 25), ("Spine", 0, 20), ("Spine", 1, 12)
@@ -118,6 +158,9 @@ public class BotTests
         Game.Ground(shell);
         BotWeaponManager weapons = Host.Find<BotWeaponManager>();
         weapons.AddWeapon("Ak-47", 30, 60);
+        weapons.AddWeapon("Ak-47", 30, 60);
+        Assert.Null(weapons.secondaryWeapon);
+        Assert.Equal(120, weapons.primaryWeapon.GetComponent<BotWeapon>().totalBullets);
         weapons.AddWeapon("M-16", 30, 60);
         Assert.Equal("Ak-47", weapons.primaryWeapon.name);
         Assert.Equal("M-16", weapons.currentWeapon.name);

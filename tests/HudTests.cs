@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -37,6 +38,20 @@ public class HudTests
     [Fact]
     public void HudButtonsAreDraggedSavedKeptAndReset()
     {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Drag();
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    private static void Drag()
+    {
         Shell shell = Game.World();
         Game.Run(shell, "frames 1", "call GameManager.CustomizeHUD");
         GameManager manager = Game.Manager;
@@ -44,14 +59,14 @@ public class HudTests
         Assert.True(manager.saveHudButton.activeSelf && manager.resetHudButton.activeSelf);
         Assert.False(fire.GetComponent<Button>().interactable);
 
-        Game.Run(shell, "touch 0 began 500 420", "frames 1", "call Fire Button/CustomizableButton.Drag", "call GameManager.SaveHUD");
-        Assert.Equal(new Vector3(500f, 420f, 0f), fire.transform.localPosition);
+        Game.Run(shell, "touch 0 began 500.5 420.25", "frames 1", "call Fire Button/CustomizableButton.Drag", "call GameManager.SaveHUD");
+        Assert.Equal(new Vector3(500.5f, 420.25f, 0f), fire.transform.localPosition);
         Assert.True(fire.GetComponent<Button>().interactable);
         Assert.False(manager.hudCustomization);
 
         Game.Run(shell, "touch 0 ended", "call GameManager.Disconnect", "wait 2", "call MenuManager.FindGame", "wait 2", "frames 1");
         fire = Game.Object("Fire Button");
-        Assert.Equal(new Vector3(500f, 420f, 0f), fire.transform.localPosition);
+        Assert.Equal(new Vector3(500.5f, 420.25f, 0f), fire.transform.localPosition);
         Game.Run(shell, "call GameManager.ResetHUD");
         Assert.Equal(fire.GetComponent<CustomizableButton>().defaultPosition, ((RectTransform)fire.transform).anchoredPosition);
     }

@@ -20,6 +20,10 @@ public class WeaponTests
         Game.Run(shell, "call ControlManager.Pickup", "frames 2");
         Assert.Equal("Ak-47", Weapons.primaryWeapon.name);
         Assert.Contains("Weapon Ammo: \"30/60\"", Game.Run(shell, "show"));
+        Game.Drop(shell, "Ak-47");
+        Game.Run(shell, "call ControlManager.Pickup", "frames 1");
+        Assert.Null(Weapons.secondaryWeapon);
+        Assert.Equal(120, Weapons.primaryWeapon.GetComponent<Weapon>().totalBullets);
 
         Game.Drop(shell, "M-16");
         Assert.Equal("Mr-16", manager.pickUpText.text);
@@ -138,9 +142,17 @@ public class WeaponTests
         Game.Ground(shell);
         Weapon weapon = Arm(shell, "Sniper Rifle");
         Assert.Equal(Weapon.weaponType.shotgun, weapon.type);
-        Game.Run(shell, "call ControlManager.ActionPress", "frames 1", "call ControlManager.ActionRelease");
+        Game.Run(shell, "call ControlManager.ActionPress", "frames 1", "call ControlManager.ActionRelease", "frames 1");
         Assert.Equal(weapon.magazineSize - 1, weapon.currentMagazine);
         Assert.Equal(8, Count("Bullet Tracer(Clone)"));
+
+        Weapon pistol = Arm(shell, "M1911");
+        pistol.currentMagazine = 7;
+        Game.Run(shell, "call ControlManager.ActionPress", "wait 1", "call ControlManager.ActionRelease", "frames 1");
+        Assert.Equal(6, pistol.currentMagazine);
+        Game.Run(shell, "call ControlManager.ActionPress", "frames 1", "call ControlManager.ActionRelease", "frames 1");
+        Game.Run(shell, "call ControlManager.ActionPress", "wait 0.5", "call ControlManager.ActionRelease");
+        Assert.Equal(4, pistol.currentMagazine);
     }
 
     [Fact]
@@ -170,6 +182,7 @@ public class WeaponTests
     {
         Shell shell = Game.World();
         Game.Ground(shell);
+        Assert.DoesNotContain("Exception", Game.Run(shell, "call ControlManager.Reload"));
         Weapon ak = Arm(shell, "Ak-47");
         Game.Run(shell, "call ControlManager.ActionPress", "wait 0.4", "call ControlManager.ActionRelease", "frames 1");
         int fired = 30 - ak.currentMagazine;

@@ -50,6 +50,7 @@ public class BotController : MonoBehaviour
     //BOOL
     private bool geared, armed, stuck, shooting, canRotateIfStuck;
     private Vector3 stuckRotation;
+    private Coroutine cantGetThisItem;
     //BOOL
 
     /*================= BotController ==========================*/
@@ -203,7 +204,7 @@ public class BotController : MonoBehaviour
             if (!parachute.landed)
             {
                 
-                if (targetPosition.x - transform.position.x > 2)
+                if (new Vector2(targetPosition.x - transform.position.x, targetPosition.z - transform.position.z).magnitude > 2)
                 {
                     moveDirection = new Vector3(transform.forward.x, moveDirection.y, transform.forward.z);
                     moveDirection.x *= currentSpeed;
@@ -294,16 +295,21 @@ public class BotController : MonoBehaviour
 
             if (Vector3.Distance(transform.position, closestItem.transform.position) < 6)
             {
-                StartCoroutine(CantGetThisItem());
+                if (cantGetThisItem == null)
+                {
+                    cantGetThisItem = StartCoroutine(CantGetThisItem());
+                }
             }
-            else
+            else if (cantGetThisItem != null)
             {
-                StopCoroutine(CantGetThisItem());
+                StopCoroutine(cantGetThisItem);
+                cantGetThisItem = null;
             }
 
             if (Vector3.Distance(transform.position, closestItem.transform.position) < 3)
             {
-                StopCoroutine(CantGetThisItem());
+                StopCoroutine(cantGetThisItem);
+                cantGetThisItem = null;
 
                 Item item = closestItem.GetComponent<Item>();
 
@@ -635,6 +641,7 @@ public class BotController : MonoBehaviour
     private IEnumerator CantGetThisItem()
     {
         yield return new WaitForSeconds(6.0f);
+        cantGetThisItem = null;
 
         if (closestItem != null)
         {

@@ -59,7 +59,7 @@ public class BotWeapon : MonoBehaviour {
 
     void Update() {
         if (shooting && canShoot && currentMagazine >= 1) {
-            if (type == weaponType.automatic) {
+            if (type != weaponType.shotgun) {
                 Shot();
                 StartCoroutine(NextShoot(currentRate));
                 currentMagazine--;

@@ -17,7 +17,7 @@ public class BotWeaponManager : MonoBehaviour {
         if (primaryWeapon == null) {
             AddWeapon(weaponName, currentMagazine, totalBullets, 0);
         } else {
-            if (secondaryWeapon == null) {
+            if (secondaryWeapon == null && weaponName != primaryWeapon.name) {
                 if (currentWeapon != null) {
                     if (!currentWeapon.GetComponent<BotWeapon>().shooting && !currentWeapon.GetComponent<BotWeapon>().reloading) {
                         AddWeapon(weaponName, currentMagazine, totalBullets, 1);

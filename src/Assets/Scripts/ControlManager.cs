@@ -101,7 +101,7 @@ public class ControlManager : MonoBehaviour {
     }
 
     public void Reload() {
-        if (player.currentWeapon.GetComponent<Weapon>().currentMagazine < player.currentWeapon.GetComponent<Weapon>().magazineSize && player.currentWeapon.GetComponent<Weapon>().totalBullets > 0 && !player.currentWeapon.GetComponent<Weapon>().reloading && !player.currentWeapon.GetComponent<Weapon>().shooting) {
+        if (player.currentWeapon != null && player.currentWeapon.GetComponent<Weapon>().currentMagazine < player.currentWeapon.GetComponent<Weapon>().magazineSize && player.currentWeapon.GetComponent<Weapon>().totalBullets > 0 && !player.currentWeapon.GetComponent<Weapon>().reloading && !player.currentWeapon.GetComponent<Weapon>().shooting) {
             player.currentWeapon.GetComponent<Weapon>().StartCoroutine("Reload");
         }
     }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 public class CustomizableButton : MonoBehaviour {
@@ -26,13 +27,13 @@ public class CustomizableButton : MonoBehaviour {
     }
 
     private void SavePosition() {
-        string savedPosition = transform.localPosition.x + "," + transform.localPosition.y;
+        string savedPosition = transform.localPosition.x.ToString(CultureInfo.InvariantCulture) + "," + transform.localPosition.y.ToString(CultureInfo.InvariantCulture);
         PlayerPrefs.SetString(transform.name + " Position", savedPosition);
     }
 
     private void LoadPosition() {
         string[] savedPosition = PlayerPrefs.GetString(transform.name + " Position").Split(',');
-        Vector3 desiredPosition = new Vector3(float.Parse(savedPosition[0]), float.Parse(savedPosition[1]));
+        Vector3 desiredPosition = new Vector3(float.Parse(savedPosition[0], CultureInfo.InvariantCulture), float.Parse(savedPosition[1], CultureInfo.InvariantCulture));
         transform.localPosition = desiredPosition;
     }
 }

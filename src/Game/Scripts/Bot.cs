@@ -28,19 +28,6 @@ public class Bot : MonoBehaviour
         GenerateUsername();
 
         nameTag.transform.GetChild(0).GetComponent<Text>().text = username;
-        nameTag.transform.LookAt(manager.localPlayer.transform);
-
-
-        CanvasGroup nametagCanvas = nameTag.GetComponent<CanvasGroup>();
-
-        if(Vector3.Distance(manager.localPlayer.transform.position, transform.position) > 10.0f)
-        {
-            nametagCanvas.alpha = Mathf.Lerp(nametagCanvas.alpha, 0, 6 * Time.deltaTime);
-        }
-        else
-        {
-            nametagCanvas.alpha = Mathf.Lerp(nametagCanvas.alpha, 1, 6 * Time.deltaTime);
-        }
     } //START
     /*================ START ==========================*/
 
@@ -49,7 +36,7 @@ public class Bot : MonoBehaviour
     {
         health -= damage;
 
-        if(health <= 0)
+        if(health <= 0 && health + damage > 0)
         {
             DeadReplacement();
             Death();
@@ -138,6 +125,20 @@ public class Bot : MonoBehaviour
     /*================ UPDATE ==========================*/
     private void Update()
     {
+        nameTag.transform.LookAt(manager.localPlayer.transform);
+
+
+        CanvasGroup nametagCanvas = nameTag.GetComponent<CanvasGroup>();
+
+        if(Vector3.Distance(manager.localPlayer.transform.position, transform.position) > 10.0f)
+        {
+            nametagCanvas.alpha = Mathf.Lerp(nametagCanvas.alpha, 0, 6 * Time.deltaTime);
+        }
+        else
+        {
+            nametagCanvas.alpha = Mathf.Lerp(nametagCanvas.alpha, 1, 6 * Time.deltaTime);
+        }
+
         if(manager.localGas != null && gas && canGasDamage)
         {
             StartCoroutine(GasDamage());

@@ -50,6 +50,7 @@ public class Weapon : MonoBehaviour {
 	public GameObject redDotSight;
 
 	private bool canShoot;
+	private bool triggerPulled;
 	private RaycastHit hit;
 	public bool shooting;
 
@@ -200,9 +201,11 @@ public class Weapon : MonoBehaviour {
 
 		}
 
-		if (control.actionPressed && canShoot == true && currentMagazine >= 1) {
+		triggerPulled &= control.actionPressed;
 
-			if (type == weaponType.automatic) {
+		if (control.actionPressed && canShoot == true && currentMagazine >= 1 && (type != weaponType.semiAutomatic || !triggerPulled)) {
+
+			if (type != weaponType.shotgun) {
 				
 				Shot ();
 
@@ -212,6 +215,7 @@ public class Weapon : MonoBehaviour {
 				transform.root.GetComponent<Look> ().Recoil (Random.Range (-currentRecoil.x, currentRecoil.x), 1);
 
 				currentMagazine--;
+				triggerPulled = true;
 
 				transform.GetChild (0).transform.localPosition = Vector3.Lerp (transform.GetChild (0).transform.localPosition, new Vector3 (0, 0, -recoilFactor), 100 * Time.deltaTime);
 

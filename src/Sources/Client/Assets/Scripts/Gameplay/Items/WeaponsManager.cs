@@ -31,7 +31,7 @@ public class WeaponsManager : MonoBehaviour {
 
 			AddWeapon (weaponName, currentMagazine, totalBullets, 0);
 
-		} else if (secondaryWeapon == null) {
+		} else if (secondaryWeapon == null && weaponName != primaryWeapon.name) {
 
 			if (currentWeapon != null) {
 
