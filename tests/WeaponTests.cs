@@ -182,8 +182,9 @@ public class WeaponTests
     {
         Shell shell = Game.World();
         Game.Ground(shell);
-        Assert.DoesNotContain("Exception", Game.Run(shell, "call ControlManager.Reload"));
+        Assert.DoesNotContain("Exception", Game.Run(shell, "call ControlManager.Reload", "call ControlManager.SwitchWeapons"));
         Weapon ak = Arm(shell, "Ak-47");
+        Assert.DoesNotContain("Exception", Game.Run(shell, "call ControlManager.SwitchWeapons"));
         Game.Run(shell, "call ControlManager.ActionPress", "wait 0.4", "call ControlManager.ActionRelease", "frames 1");
         int fired = 30 - ak.currentMagazine;
         Assert.InRange(fired, 3, 6);

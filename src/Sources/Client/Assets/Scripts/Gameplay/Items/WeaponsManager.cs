@@ -72,9 +72,9 @@ public class WeaponsManager : MonoBehaviour {
 
 	public void SwitchWeapons() {
 
-		if (currentWeapon.GetComponent<Weapon> ().shooting == false && currentWeapon.GetComponent<Weapon> ().reloading == false) {
+		if (currentWeapon != null && currentWeapon.GetComponent<Weapon> ().shooting == false && currentWeapon.GetComponent<Weapon> ().reloading == false) {
 
-			if (currentWeapon == primaryWeapon) {
+			if (currentWeapon == primaryWeapon && secondaryWeapon != null) {
 
 				Weapon tempWeapon = secondaryWeapon.GetComponent<Weapon> ();
 
