@@ -184,7 +184,7 @@ public class BotWeapon : MonoBehaviour {
     }
 
     private void ShotTracer(Vector3 direction) {
-        GameObject tracerClone = Instantiate(bulletTracer, muzzleFlash.transform.position, muzzleFlash.transform.rotation) as GameObject;
+        GameObject tracerClone = Instantiate(bulletTracer, muzzleFlash.transform.position, muzzleFlash.transform.rotation);
         tracerClone.GetComponent<BulletTracer>().direction = direction;
     }
 
@@ -202,35 +202,35 @@ public class BotWeapon : MonoBehaviour {
     }
 
     private void BulletHole(Vector3 position, Quaternion rotation) {
-        GameObject hole = Instantiate(bulletHole, position, rotation) as GameObject;
+        GameObject hole = Instantiate(bulletHole, position, rotation);
         hole.transform.localScale *= Random.Range(0.8f, 1.2f);
         hole.transform.Rotate(0, Random.Range(-180, 180), 0);
         Destroy(hole, 5);
     }
 
     private void DirtBulletHole(Vector3 position, Quaternion rotation) {
-        GameObject hole = Instantiate(dirtBulletHole, position, rotation) as GameObject;
+        GameObject hole = Instantiate(dirtBulletHole, position, rotation);
         hole.transform.localScale *= Random.Range(1.0f, 2.0f);
         hole.transform.Rotate(0, Random.Range(-180, 180), 0);
         Destroy(hole, 5);
     }
 
     private void ConcreteBulletHole(Vector3 position, Quaternion rotation) {
-        GameObject hole = Instantiate(concreteBulletHole, position, rotation) as GameObject;
+        GameObject hole = Instantiate(concreteBulletHole, position, rotation);
         hole.transform.localScale *= Random.Range(1.0f, 2.0f);
         hole.transform.Rotate(0, Random.Range(-180, 180), 0);
         Destroy(hole, 5);
     }
 
     private void MetalBulletHole(Vector3 position, Quaternion rotation) {
-        GameObject hole = Instantiate(metalBulletHole, position, rotation) as GameObject;
+        GameObject hole = Instantiate(metalBulletHole, position, rotation);
         hole.transform.localScale *= Random.Range(0.8f, 1.2f);
         hole.transform.Rotate(0, Random.Range(-180, 180), 0);
         Destroy(hole, 5);
     }
 
 	private void Blood(Vector3 position, Quaternion rotation) {
-        GameObject bloodClone = Instantiate(blood, position, rotation) as GameObject;
+        GameObject bloodClone = Instantiate(blood, position, rotation);
         Destroy(bloodClone, 1);
     }
 

@@ -87,7 +87,7 @@ public class BotWeaponManager : MonoBehaviour {
     private void DropWeapon(string weaponName, int currentMagazine, int totalBullets) {
         foreach (Item item in weaponPickups) {
             if (item.itemName == weaponName) {
-                GameObject pickup = Instantiate(item.gameObject, transform.position, Quaternion.identity) as GameObject;
+                GameObject pickup = Instantiate(item.gameObject, transform.position, Quaternion.identity);
                 Vector3 desiredPosition = new Vector3(transform.position.x, transform.root.position.y - 0.9f, transform.position.z);
 
                 pickup.transform.position = desiredPosition;

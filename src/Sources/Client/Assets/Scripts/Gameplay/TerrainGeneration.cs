@@ -42,8 +42,8 @@ public class TerrainGeneration : MonoBehaviour {
 
 			for(int x = 0; x < terrainData.alphamapWidth; x++) {
 
-				float a = (float) y / (float) terrainData.alphamapHeight;
-				float b = (float) x / (float) terrainData.alphamapWidth;
+				float a = (float) y / terrainData.alphamapHeight;
+				float b = (float) x / terrainData.alphamapWidth;
 
 				float height = terrainData.GetHeight(Mathf.RoundToInt(a * terrainData.heightmapHeight), Mathf.RoundToInt(b * terrainData.heightmapWidth));
 

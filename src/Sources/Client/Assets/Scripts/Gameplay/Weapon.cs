@@ -449,7 +449,7 @@ public class Weapon : MonoBehaviour {
 
 	void ShotTracer (Vector3 direction) {
 
-		GameObject tracer = Instantiate (bulletTracer, muzzleFlash.transform.position, muzzleFlash.transform.rotation) as GameObject;
+		GameObject tracer = Instantiate (bulletTracer, muzzleFlash.transform.position, muzzleFlash.transform.rotation);
 
 		tracer.GetComponent<BulletTracer> ().direction = direction;
 
@@ -470,7 +470,7 @@ public class Weapon : MonoBehaviour {
 
 	void BulletHole (Vector3 position, Quaternion rotation) {
 
-		GameObject hole = Instantiate (bulletHole, position, rotation) as GameObject;
+		GameObject hole = Instantiate (bulletHole, position, rotation);
 	
 		hole.transform.localScale *= Random.Range (0.8f, 1.2f);
 
@@ -481,7 +481,7 @@ public class Weapon : MonoBehaviour {
 
 	void DirtBulletHole (Vector3 position, Quaternion rotation) {
 
-		GameObject hole = Instantiate (dirtBulletHole, position, rotation) as GameObject;
+		GameObject hole = Instantiate (dirtBulletHole, position, rotation);
 
 		hole.transform.localScale *= Random.Range (1.0f, 2.0f);
 
@@ -492,7 +492,7 @@ public class Weapon : MonoBehaviour {
 
 	void ConcreteBulletHole (Vector3 position, Quaternion rotation) {
 
-		GameObject hole = Instantiate (concreteBulletHole, position, rotation) as GameObject;
+		GameObject hole = Instantiate (concreteBulletHole, position, rotation);
 
 		hole.transform.localScale *= Random.Range (1.0f, 2.0f);
 
@@ -503,7 +503,7 @@ public class Weapon : MonoBehaviour {
 
 	void MetalBulletHole (Vector3 position, Quaternion rotation) {
 
-		GameObject hole = Instantiate (metalBulletHole, position, rotation) as GameObject;
+		GameObject hole = Instantiate (metalBulletHole, position, rotation);
 
 		hole.transform.localScale *= Random.Range (0.8f, 1.2f);
 
@@ -514,7 +514,7 @@ public class Weapon : MonoBehaviour {
 
 	void Blood (Vector3 position, Quaternion rotation) {
 
-		GameObject hole = Instantiate (blood, position, rotation) as GameObject;
+		GameObject hole = Instantiate (blood, position, rotation);
 
 		Destroy (hole, 1);
 	}

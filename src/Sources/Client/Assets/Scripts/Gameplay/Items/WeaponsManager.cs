@@ -160,7 +160,7 @@ public class WeaponsManager : MonoBehaviour {
 
 			if (weaponPickup.itemName == weaponName) {
 
-				GameObject weapon = Instantiate (weaponPickup.gameObject, transform.position, Quaternion.identity) as GameObject;
+				GameObject weapon = Instantiate (weaponPickup.gameObject, transform.position, Quaternion.identity);
 
 				Vector3 weaponPos = new Vector3 (transform.position.x, transform.root.position.y - 0.9f, transform.position.z);
 
