@@ -483,9 +483,9 @@ public class BotController : MonoBehaviour
 
 
         //LIMITS
-        Vector3 position1 = transform.position;
-        position1 = new Vector3(Mathf.Clamp(position1.x, -limit.x, limit.x), position1.y, Mathf.Clamp(position1.z, -limit.y, limit.y));
-        transform.position = position1;
+        Vector3 clampPosition = transform.position;
+        clampPosition = new Vector3(Mathf.Clamp(clampPosition.x, -limit.x, limit.x), clampPosition.y, Mathf.Clamp(clampPosition.z, -limit.y, limit.y));
+        transform.position = clampPosition;
         //LIMITS
 
         moveDirection.y -= currentGravity * Time.deltaTime;

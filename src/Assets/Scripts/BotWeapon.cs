@@ -118,7 +118,7 @@ public class BotWeapon : MonoBehaviour {
                 } else if (bot != null) {
                     if (bot.health > 0) {
                         int calculatedDamage = 0;
-                        string sender = hit.transform.name;
+                        string part = hit.transform.name;
 
                         if (hit.transform.name == "Head") {
                             if (bot.heavyHelmet.activeInHierarchy) {
@@ -140,7 +140,7 @@ public class BotWeapon : MonoBehaviour {
                             calculatedDamage = damage / 2;
                         }
 
-                        hit.transform.root.GetComponent<Bot>().Damage(calculatedDamage, sender, direction, force);
+                        hit.transform.root.GetComponent<Bot>().Damage(calculatedDamage, part, direction, force);
                     }
                 }
             } else {

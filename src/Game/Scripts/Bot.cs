@@ -84,9 +84,9 @@ public class Bot : MonoBehaviour
         {
             if(item.itemName == itemName)
             {
-                GameObject ourItem = Instantiate(item.gameObject, transform.position, Quaternion.identity);
-                Vector3 lol = new Vector3(transform.position.x + Random.Range(-0.2f, 0.2f), transform.root.position.y - 0.9f, transform.position.z + Random.Range(-0.2f, 0.2f));
-                ourItem.transform.position = lol;
+                GameObject drop = Instantiate(item.gameObject, transform.position, Quaternion.identity);
+                Vector3 dropPos = new Vector3(transform.position.x + Random.Range(-0.2f, 0.2f), transform.root.position.y - 0.9f, transform.position.z + Random.Range(-0.2f, 0.2f));
+                drop.transform.position = dropPos;
             }
         }
     } //DROP ITEM 

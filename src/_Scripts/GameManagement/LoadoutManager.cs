@@ -553,9 +553,9 @@ public class LoadoutManager : MonoBehaviour
     {
         string[] skinNames = PlayerPrefs.GetString("Owned " + weaponName + " Skins").Split(","[0]);
 
-        foreach (string skName in skinNames)
+        foreach (string ownedSkinName in skinNames)
         {
-            if(skinName == skName)
+            if(skinName == ownedSkinName)
             {
                 return true;
             }

@@ -220,9 +220,9 @@ public class MenuManager : MonoBehaviour
 	
 	public void ClickSound ()
 	{
-		AudioSource a = GetComponent<AudioSource>();
-		a.clip = buttonClickSound;
-		a.Play();
+		AudioSource audioSource = GetComponent<AudioSource>();
+		audioSource.clip = buttonClickSound;
+		audioSource.Play();
 	}
 	
 	public void InternetAvaiable ()

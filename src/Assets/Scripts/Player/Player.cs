@@ -33,24 +33,24 @@ public class Player : MonoBehaviour
 	
 	public void Damage (int damage, string username)
 	{
-		float dgm = damage;
+		float calculatedDamage = damage;
 		if (gear.x == 1)
 		{
-			dgm *= 0.8f;
+			calculatedDamage *= 0.8f;
 		}
 		else if (gear.x == 2)
 		{
-			dgm *= 0.6f;
+			calculatedDamage *= 0.6f;
 		}
 		if (gear.y == 1)
 		{
-			dgm *= 0.8f;
+			calculatedDamage *= 0.8f;
 		}
 		else if (gear.y == 2)
 		{
-			dgm *= 0.6f;
+			calculatedDamage *= 0.6f;
 		}
-		health -= (int)dgm;
+		health -= (int)calculatedDamage;
 		lastDamageUsername = username;
 		manager.DamagePain();
 		if (health <= 0)
@@ -92,13 +92,13 @@ public class Player : MonoBehaviour
 	
 	public void PickupSound ()
 	{
-		AudioSource a = GetComponent<AudioSource>();
-		a.clip = pickupSound;
-		a.pitch = Random.Range(0.8f, 1.0f);
-		a.volume = 0.8f;
-		a.minDistance = 1.0f;
-		a.maxDistance = 10.0f;
-		a.Play();
+		AudioSource audioSource = GetComponent<AudioSource>();
+		audioSource.clip = pickupSound;
+		audioSource.pitch = Random.Range(0.8f, 1.0f);
+		audioSource.volume = 0.8f;
+		audioSource.minDistance = 1.0f;
+		audioSource.maxDistance = 10.0f;
+		audioSource.Play();
 	}
 	
 	public void Death ()

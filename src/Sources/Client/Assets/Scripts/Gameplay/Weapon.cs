@@ -514,9 +514,9 @@ public class Weapon : MonoBehaviour {
 
 	void Blood (Vector3 position, Quaternion rotation) {
 
-		GameObject hole = Instantiate (blood, position, rotation);
+		GameObject bloodClone = Instantiate (blood, position, rotation);
 
-		Destroy (hole, 1);
+		Destroy (bloodClone, 1);
 	}
 
 	IEnumerator NextShoot () {

@@ -76,15 +76,15 @@ public class WeaponsManager : MonoBehaviour {
 
 			if (currentWeapon == primaryWeapon && secondaryWeapon != null) {
 
-				Weapon tempWeapon = secondaryWeapon.GetComponent<Weapon> ();
+				Weapon secondaryWeaponScript = secondaryWeapon.GetComponent<Weapon> ();
 
-				EquipWeapon (tempWeapon.name, tempWeapon.currentMagazine, tempWeapon.totalBullets);
+				EquipWeapon (secondaryWeaponScript.name, secondaryWeaponScript.currentMagazine, secondaryWeaponScript.totalBullets);
 
 			} else if (currentWeapon == secondaryWeapon) {
 
-				Weapon tempWeapon = primaryWeapon.GetComponent<Weapon> ();
+				Weapon primaryWeaponScript = primaryWeapon.GetComponent<Weapon> ();
 
-				EquipWeapon (tempWeapon.name, tempWeapon.currentMagazine, tempWeapon.totalBullets);
+				EquipWeapon (primaryWeaponScript.name, primaryWeaponScript.currentMagazine, primaryWeaponScript.totalBullets);
 
 			}
 
