@@ -46,7 +46,6 @@ public class Footsteps : MonoBehaviour {
         AudioSource audioSource = GetComponent<AudioSource>();
         
         RaycastHit hit;
-        hit = new RaycastHit();
         
         if (Physics.Raycast(transform.position, Vector3.down, out hit)) {
             if (hit.transform.tag == "Terrain") {

@@ -194,8 +194,7 @@ public class GameManager : MonoBehaviour
     public void SpawnPlayer()
     {
         Vector3 spawnPosition = new Vector3(Random.Range(-350, 350), Random.Range(300, 320), Random.Range(-350, 350));
-        GameObject clone = Instantiate(player, spawnPosition, Quaternion.identity);
-        localPlayer = clone;
+        localPlayer = Instantiate(player, spawnPosition, Quaternion.identity);
         ResetHud();
     }
 
@@ -305,7 +304,7 @@ public class GameManager : MonoBehaviour
                 ShowRewardedAd();
             }
             //REWARD COINS
-            int coin = playersKilled * 100 + 1 * 600;
+            int coin = playersKilled * 100 + 600;
             ZPlayerPrefs.SetInt("BC Coins", ZPlayerPrefs.GetInt("BC Coins") + coin);
             endMatchCoinsText.text = "+" + coin.ToString();
             //CLOSE

@@ -136,9 +136,7 @@ public class TerrainGeneration : MonoBehaviour {
 
 		for (int i = 0; i < terrainData.treeInstances.Length; i++) {
 
-			TreeInstance instance = new TreeInstance ();
-
-			instance = terrainData.treeInstances [i];
+			TreeInstance instance = terrainData.treeInstances [i];
 
 			Vector3 actual = instance.position;
 
