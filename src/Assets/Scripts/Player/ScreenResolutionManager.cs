@@ -7,7 +7,7 @@ public class ScreenResolutionManager : MonoBehaviour {
 	void Start ()
 	{
 		Vector2 resolution = new Vector2(Screen.currentResolution.width, Screen.currentResolution.height);
-		float r = PlayerPrefs.GetFloat("Resolution Scale") / 100;
-		Screen.SetResolution((int)(resolution.x * r), (int)(resolution.y * r), true);
+		float resolutionScale = PlayerPrefs.GetFloat("Resolution Scale") / 100;
+		Screen.SetResolution((int)(resolution.x * resolutionScale), (int)(resolution.y * resolutionScale), true);
 	}
 }
