@@ -83,7 +83,7 @@ public static class WorldScene
             new Gun("Ak-47", Weapon.weaponType.automatic, 300f, 0.1f, 25, 30, 60, 0.02f, 0.1f, 2.5f, new Vector2(0.4f, 1f), true, 20f, 2f),
             new Gun("M-16", Weapon.weaponType.automatic, 320f, 0.085f, 22, 30, 60, 0.015f, 0.08f, 2.2f, new Vector2(0.3f, 0.8f), true, 20f, 2f),
             new Gun("Ump-45", Weapon.weaponType.automatic, 150f, 0.07f, 18, 25, 50, 0.025f, 0.12f, 2f, new Vector2(0.3f, 0.6f), true, 15f, 1.6f),
-            new Gun("Sniper Rifle", Weapon.weaponType.shotgun, 600f, 1.5f, 10, 5, 15, 0.002f, 0.02f, 3.5f, new Vector2(3f, 0.5f), true, 40f, 4f),
+            new Gun("Sniper Rifle", Weapon.weaponType.shotgun, 600f, 1.5f, 10, 5, 15, 0.002f, 0.02f, 3.5f, new Vector2(0.5f, 3f), true, 40f, 4f),
             new Gun("M1911", Weapon.weaponType.semiAutomatic, 100f, 0.25f, 20, 7, 21, 0.03f, 0.12f, 1.6f, new Vector2(0.3f, 1.2f), false, 10f, 1.4f)
         };
     }

@@ -41,6 +41,22 @@ public class BotTests
             Assert.InRange(weapon.currentRate, weapon.rateOfFire * slowest, weapon.rateOfFire * fastest);
             Assert.True(state == BotController.State.Idle ? bot.GetComponent<BotController>().state != BotController.State.Crouching : bot.GetComponent<BotController>().state == state);
         }
+
+        // Shooting on the ground, the bot strafes in random directions, to every side.
+        Vector3 near = p + new Vector3(0f, 0f, 0.15f * weapons.currentWeapon.GetComponent<BotWeapon>().range);
+        Game.Player.transform.position = new Vector3(p.x, Terrain.activeTerrain.SampleHeight(p) + 1f, p.z);
+        bot.transform.position = new Vector3(near.x, Terrain.activeTerrain.SampleHeight(near) + 1f, near.z);
+        Game.Run(shell, "frames 5");
+        bool east = false, north = false;
+        for (int i = 0; i < 240; i++)
+        {
+            Vector3 from = bot.transform.position;
+            Game.Run(shell, "frames 1");
+            east |= bot.transform.position.x > from.x + 0.001f;
+            north |= bot.transform.position.z > from.z + 0.001f;
+        }
+        Assert.True(bot.currentWeapon.shooting);
+        Assert.True(east && north);
     }
 
     [Fact]
@@ -89,11 +105,12 @@ public class BotTests
         Bot bot = Game.Duel();
         BotController brain = bot.GetComponent<BotController>();
         Transform wall = Game.Object("Wall").transform;
-        bot.transform.position = wall.position + new Vector3(0f, 1f, 0.8f);
-        bot.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+        bot.transform.position = wall.position + new Vector3(0f, 1f, -0.8f);
+        bot.transform.rotation = Quaternion.identity;
         Game.Run(shell, "frames 3");
         Assert.True(brain.IsStuck());
         Game.Run(shell, "wait 1");
+        Assert.True(Quaternion.Angle(bot.transform.rotation, Quaternion.identity) > 5f);
         Assert.False(brain.IsStuck());
     }
 
@@ -172,6 +189,31 @@ public class BotTests
         weapons.SwitchWeapons();
         Assert.Equal(weapons.primaryWeapon, weapons.currentWeapon);
         Assert.False(weapons.secondaryWeapon.activeSelf);
+
+        // Switched away between shots, a weapon fires again when it comes back.
+        BotWeapon ak = weapons.currentWeapon.GetComponent<BotWeapon>(), ump = weapons.secondaryWeapon.GetComponent<BotWeapon>();
+        Game.Run(shell, "frames 1");
+        ak.currentRate = 1f;
+        ak.shooting = true;
+        Game.Run(shell, "frames 1");
+        ak.shooting = false;
+        weapons.SwitchWeapons();
+        weapons.SwitchWeapons();
+        ak.shooting = true;
+        Game.Run(shell, "frames 1");
+        Assert.Equal(28, ak.currentMagazine);
+
+        // Dropped in the middle of a reload and picked up again, a weapon reloads.
+        ak.shooting = false;
+        weapons.SwitchWeapons();
+        Game.Run(shell, "frames 1");
+        ump.currentMagazine = 0;
+        Game.Run(shell, "frames 1");
+        Assert.True(ump.reloading);
+        weapons.AddWeapon("M-16", 30, 60);
+        weapons.AddWeapon("Ump-45", 0, 50);
+        Game.Run(shell, "wait " + (ump.reloadTime + 0.2f));
+        Assert.Equal(ump.magazineSize, ump.currentMagazine);
     }
 
     [Fact]

@@ -44,10 +44,21 @@ public static class Game
     {
         Shell shell = Start();
         UnityEngine.Random.InitState(seed);
-        Run(shell, "wait 2");
+        Run(shell, "wait 3");
         Run(shell, menu);
-        Run(shell, "call MenuManager.FindGame", "wait 2");
+        Join(shell);
         return shell;
+    }
+
+    // Finds a game and runs the World's first second, however long the connecting takes.
+    public static void Join(Shell shell)
+    {
+        Run(shell, "call MenuManager.FindGame");
+        while (Host.sceneName != "World")
+        {
+            Run(shell, "frames 1");
+        }
+        Run(shell, "wait 1");
     }
 
     public static GameManager Manager

@@ -64,7 +64,8 @@ public class HudTests
         Assert.True(fire.GetComponent<Button>().interactable);
         Assert.False(manager.hudCustomization);
 
-        Game.Run(shell, "touch 0 ended", "call GameManager.Disconnect", "wait 2", "call MenuManager.FindGame", "wait 2", "frames 1");
+        Game.Run(shell, "touch 0 ended", "call GameManager.Disconnect", "wait 3");
+        Game.Join(shell);
         fire = Game.Object("Fire Button");
         Assert.Equal(new Vector3(500.5f, 420.25f, 0f), fire.transform.localPosition);
         Game.Run(shell, "call GameManager.ResetHUD");

@@ -8,7 +8,7 @@ public class LoadoutTests
     private static Shell OpenLoadout(int coins)
     {
         Shell shell = Game.Start();
-        Game.Run(shell, "wait 2");
+        Game.Run(shell, "wait 3");
         ZPlayerPrefs.SetInt("BC Coins", coins);
         Game.Run(shell, "call MenuManager.OpenLoadout", "call LoadoutManager.SelectWeapon Ak-47");
         return shell;
@@ -39,12 +39,15 @@ public class LoadoutTests
         Assert.True(loadout.equipButton.activeSelf);
         Game.Run(shell, "call LoadoutManager.EquipSkin");
         Assert.Equal(1, PlayerPrefs.GetInt("Ak-47Skin"));
+        PlayerPrefs.SetInt("M1911Skin", 2);
+        Game.Run(shell, "call LoadoutManager.SelectWeapon M1911", "call LoadoutManager.SelectSkin M1911,Default", "call LoadoutManager.BuySkin");
+        Assert.Equal(0, PlayerPrefs.GetInt("M1911Skin"));
 
         Quaternion before = loadout.weapons[0].transform.parent.rotation;
         Game.Run(shell, "touch 0 began 900 500", "touch 0 moved 12 0", "frames 10", "touch 0 ended", "frames 1");
         Assert.True(Quaternion.Angle(before, loadout.weapons[0].transform.parent.rotation) > 5f);
 
-        Game.Run(shell, "call MenuManager.FindGame", "wait 2");
+        Game.Join(shell);
         Game.Ground(shell);
         Game.Player.playerCamera.transform.GetChild(0).GetComponent<WeaponsManager>().AddWeapon("Ak-47", 30, 60);
         Game.Run(shell, "frames 2");
@@ -85,7 +88,7 @@ public class LoadoutTests
     public void TheRewardedAdAddsFiveHundredCoins()
     {
         Shell shell = Game.Start();
-        Game.Run(shell, "wait 2");
+        Game.Run(shell, "wait 3");
         string shown = Game.Run(shell, "call MenuManager.FreeCoinsAd", "frames 1", "show");
         Assert.Contains("Ad shown: rewardedVideo", shown);
         Assert.Contains("BC Coins: \"500\"", shown);
@@ -96,7 +99,7 @@ public class LoadoutTests
     {
         string prefs = Game.NewPrefs();
         Shell shell = Game.Start(prefs);
-        Assert.Contains("Ad shown", Game.Run(shell, "wait 2"));
+        Assert.Contains("Ad shown", Game.Run(shell, "wait 3"));
         Assert.Contains("OnPurchaseFailed", Game.Run(shell, "call IAPManager.BuyNoAds"));
         Assert.False(PlayerPrefs.HasKey("NoAds"));
         try
@@ -113,7 +116,7 @@ public class LoadoutTests
         PlayerPrefs.SetInt("Sessions", 2);
         Host.Quit();
         shell = Game.Start(prefs);
-        string start = Game.Run(shell, "wait 2");
+        string start = Game.Run(shell, "wait 3");
         Assert.DoesNotContain("NO VIP", start);
         Assert.DoesNotContain("Ad shown", start);
     }

@@ -35,7 +35,7 @@ public class MatchEndTests
         Assert.Contains("Ad shown: rewardedVideo", end);
         Assert.DoesNotContain("  HUD", end);
 
-        string menu = Game.Run(shell, "call GameManager.Disconnect", "wait 2", "show");
+        string menu = Game.Run(shell, "call GameManager.Disconnect", "wait 3", "show");
         Assert.Contains("Matches Lost: \"1\"", menu);
         Assert.Contains("BC Coins: \"100\"", menu);
     }
@@ -46,14 +46,19 @@ public class MatchEndTests
         Shell shell = Game.World();
         Game.Ground(shell);
         Player player = Game.Player;
+        Look look = player.GetComponent<Look>();
+        bool kickedUpOrRight = false;
         (float vest, float helmet, int damage)[] cases = { (0, 0, 25), (1, 0, 20), (2, 0, 15), (0, 1, 20), (0, 2, 15), (2, 2, 9) };
         foreach ((float vest, float helmet, int damage) in cases)
         {
             player.health = 100;
             player.gear = new Vector2(vest, helmet);
+            Vector2 recoil = look.recoilRotation;
             player.Damage(25, "Bot");
             Assert.Equal(100 - damage, player.health);
+            kickedUpOrRight |= look.recoilRotation.x < recoil.x || look.recoilRotation.y > recoil.y;
         }
+        Assert.True(kickedUpOrRight);
     }
 
     [Fact]
@@ -70,7 +75,14 @@ public class MatchEndTests
         Assert.Contains("End Match Coins: \"+600\"", end);
         Assert.Contains("Ad shown: rewardedVideo", end);
         Assert.False(Game.Player.GetComponent<Movement>().enabled);
-        string menu = Game.Run(shell, "call GameManager.Disconnect", "wait 2", "show");
+        Game.Run(shell, "call GameManager.Pause", "frames 1");
+        Assert.True(Game.Manager.pause.activeSelf);
+        string menu = Game.Run(shell, "call GameManager.Disconnect", "wait 3", "show");
+        Assert.Contains("Matches Won: \"1\"", menu);
+        Assert.Contains("BC Coins: \"600\"", menu);
+
+        // The app closed without quitting: the win and its coins were saved with the match's end.
+        menu = Game.Run(Game.Start(System.Environment.GetEnvironmentVariable("PLAYERPREFS_PATH")), "wait 3", "show");
         Assert.Contains("Matches Won: \"1\"", menu);
         Assert.Contains("BC Coins: \"600\"", menu);
     }

@@ -7,6 +7,7 @@ public class MenuTests
     [Fact]
     public void StartConnectsThenShowsTheStatsCoinsAndNetwork()
     {
+        Random.InitState(2);
         Shell shell = Game.Start();
         ZPlayerPrefs.Initialize("YOUR_PREFS_PASSWORD", "YOUR_PREFS_SALT");
         ZPlayerPrefs.SetInt("Matches Won", 2);
@@ -14,7 +15,8 @@ public class MenuTests
         ZPlayerPrefs.SetInt("BC Coins", 900);
 
         Assert.Contains("CONNECTING", Game.Run(shell, "frames 1", "show"));
-        string menu = Game.Run(shell, "wait 2", "show");
+        Assert.Contains("CONNECTING", Game.Run(shell, "wait 1.1", "show"));
+        string menu = Game.Run(shell, "wait 1", "show");
 
         Assert.DoesNotContain("CONNECTING", menu);
         Assert.Contains("Matches Won: \"2\"", menu);
@@ -29,7 +31,7 @@ public class MenuTests
     {
         string prefs = Game.NewPrefs();
         Shell shell = Game.Start(prefs);
-        string first = Game.Run(shell, "wait 2", "call MenuManager.OpenSettings", "frames 1", "show");
+        string first = Game.Run(shell, "wait 3", "call MenuManager.OpenSettings", "frames 1", "show");
         Assert.Matches("Username \\[input \"Player\\d+\"\\]", first);
         Assert.Contains("Graphics Quality Value: \"3\"", first);
         Assert.Contains("Look Sensitivity Value: \"0.5\"", first);
@@ -41,7 +43,7 @@ public class MenuTests
         Host.Quit();
 
         shell = Game.Start(prefs);
-        string second = Game.Run(shell, "wait 2", "call MenuManager.OpenSettings", "frames 1", "show");
+        string second = Game.Run(shell, "wait 3", "call MenuManager.OpenSettings", "frames 1", "show");
         Assert.Contains("Username [input \"Sniper Wolf\"]", second);
         Assert.Contains("Graphics Quality Value: \"5\"", second);
         Assert.Contains("Look Sensitivity Value: \"0.8\"", second);
@@ -52,7 +54,7 @@ public class MenuTests
     public void PanelsSwitchWithAClickAndTheBannerCloses()
     {
         Shell shell = Game.Start();
-        Game.Run(shell, "wait 2");
+        Game.Run(shell, "wait 3");
         GameObject main = Game.Object("Main Menu");
 
         Game.Run(shell, "call MenuManager.OpenSettings");
@@ -80,7 +82,7 @@ public class MenuTests
     public void FindGameLoadsTheWorld()
     {
         Shell shell = Game.Start();
-        Game.Run(shell, "wait 2", "call MenuManager.FindGame", "frames 1");
+        Game.Run(shell, "wait 3", "call MenuManager.FindGame", "frames 1");
         Assert.Equal("Menu", Host.sceneName);
         Game.Run(shell, "wait 2");
         Assert.Equal("World", Host.sceneName);

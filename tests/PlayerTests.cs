@@ -24,7 +24,9 @@ public class PlayerTests
         Assert.False(control.runPressed);
         Assert.Equal(1f, Game.Manager.GetComponent<ControlManager>().joystick.GetComponent<CanvasGroup>().alpha, 1);
 
-        Game.Run(shell, "touch 0 ended", "frames 1", "touch 0 began 300 300", "touch 0 moved 0 4", "frames 3");
+        Game.Run(shell, "touch 0 ended", "frames 1", "touch 0 began 300 300", "frames 2");
+        Assert.Equal(Vector3.zero, control.joystick.GetChild(0).localPosition);
+        Game.Run(shell, "touch 0 moved 0 4", "frames 3");
         Assert.True(control.runPressed);
         Assert.InRange(Speed(shell, 1f), movement.runSpeed * 0.9f, movement.runSpeed * 1.1f);
 

@@ -108,6 +108,12 @@ public class WeaponTests
         Assert.Equal(1, ZPlayerPrefs.GetInt("Players Killed"));
         Assert.Contains("Kill Feed: \"KILLED " + bot.username + "\"", Game.Run(shell, "show"));
         Assert.Contains("Weapon Ammo: \"" + weapon.currentMagazine + "/60\"", Game.Run(shell, "show"));
+
+        // A second kill keeps its feed up its own five seconds.
+        Game.Run(shell, "wait 3");
+        Bot second = Target("Spine", 5f);
+        Game.Run(shell, "call ControlManager.ActionPress", "wait 0.6", "call ControlManager.ActionRelease", "wait 3");
+        Assert.Contains("Kill Feed: \"KILLED " + second.username + "\"", Game.Run(shell, "show"));
     }
 
     [Fact]
@@ -142,7 +148,11 @@ public class WeaponTests
         Game.Ground(shell);
         Weapon weapon = Arm(shell, "Sniper Rifle");
         Assert.Equal(Weapon.weaponType.shotgun, weapon.type);
-        Game.Run(shell, "call ControlManager.ActionPress", "frames 1", "call ControlManager.ActionRelease", "frames 1");
+        Game.Run(shell, "call ControlManager.ActionPress", "frames 1");
+        Vector2 kick = Game.Player.GetComponent<Look>().recoilRotation;
+        Assert.InRange(-kick.x, weapon.recoil.y * 0.8f, weapon.recoil.y);
+        Assert.InRange(kick.y, -weapon.recoil.x, weapon.recoil.x);
+        Game.Run(shell, "call ControlManager.ActionRelease", "frames 1");
         Assert.Equal(weapon.magazineSize - 1, weapon.currentMagazine);
         Assert.Equal(8, Count("Bullet Tracer(Clone)"));
 
@@ -153,6 +163,10 @@ public class WeaponTests
         Game.Run(shell, "call ControlManager.ActionPress", "frames 1", "call ControlManager.ActionRelease", "frames 1");
         Game.Run(shell, "call ControlManager.ActionPress", "wait 0.5", "call ControlManager.ActionRelease");
         Assert.Equal(4, pistol.currentMagazine);
+
+        // Switched away before its next shot was ready, the rifle fires again when it comes back.
+        Game.Run(shell, "frames 1", "call ControlManager.SwitchWeapons", "frames 2", "call ControlManager.ActionPress", "frames 1", "call ControlManager.ActionRelease");
+        Assert.Equal(weapon.magazineSize - 2, weapon.currentMagazine);
     }
 
     [Fact]
@@ -225,6 +239,14 @@ public class WeaponTests
         Game.Run(shell, "call ControlManager.ActionPress", "frames 1", "call ControlManager.ActionRelease");
         Assert.Equal(ak.silencedShotSound, ak.GetComponent<AudioSource>().clip);
         Assert.Equal(50f, ak.GetComponent<AudioSource>().maxDistance);
+
+        // Dropped in the middle of a reload and picked up again, a weapon reloads.
+        Game.Run(shell, "frames 1", "call ControlManager.Reload", "frames 1");
+        Assert.True(ak.reloading);
+        Weapons.AddWeapon("Ump-45", 25, 50);
+        Weapons.AddWeapon("Ak-47", 0, 60);
+        Game.Run(shell, "wait " + (ak.reloadTime + 0.2f));
+        Assert.Equal(30, ak.currentMagazine);
     }
 
     [Fact]

@@ -48,7 +48,7 @@ public class BotController : MonoBehaviour
     //LOOKING\
 
     //BOOL
-    private bool geared, armed, stuck, shooting, canRotateIfStuck;
+    private bool geared, armed, stuck, shooting, canRotateIfStuck = true;
     private Vector3 stuckRotation;
     private Coroutine cantGetThisItem;
     //BOOL
@@ -161,9 +161,9 @@ public class BotController : MonoBehaviour
             {
                 if(canDirectionIfShooting)
                 {
-                    StartCoroutine(RandomDirection(Random.Range(1, 2)));
+                    StartCoroutine(RandomDirection(Random.Range(1.0f, 2.0f)));
     
-                    randomMoveDirection = new Vector3(Random.Range(-1, 1), -1, Random.Range(-1, 1));
+                    randomMoveDirection = new Vector3(Random.Range(-1.0f, 1.0f), -1, Random.Range(-1.0f, 1.0f));
                 }
 
                 moveDirection = new Vector3(transform.forward.x, -1.0f, transform.forward.z);
@@ -196,7 +196,7 @@ public class BotController : MonoBehaviour
 
             if (IsStuck() && !stuck)
             {
-                StartCoroutine(UnStuck(Random.Range(1, 2)));
+                StartCoroutine(UnStuck(Random.Range(1.0f, 2.0f)));
             }
         }
         else

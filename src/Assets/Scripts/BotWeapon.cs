@@ -57,6 +57,11 @@ public class BotWeapon : MonoBehaviour {
         currentMagazine = magazineSize;
     }
 
+    void OnEnable() {
+        canShoot = true;
+        reloading = false;
+    }
+
     void Update() {
         if (shooting && canShoot && currentMagazine >= 1) {
             if (type != weaponType.shotgun) {

@@ -49,6 +49,7 @@ public class GameManager : MonoBehaviour
     public bool paused = false;
     public bool hudCustomization = false;
     bool gameStarted = false, gasStarted = false, gameEnded = false;
+    Coroutine hideKillFeed;
 
     void Awake()
     {
@@ -93,7 +94,7 @@ public class GameManager : MonoBehaviour
 
         if (gameStarted)
         {
-            if (currentAlivePlayers.Length == 1 && localPlayer != null)
+            if (currentAlivePlayers.Length == 1 && localPlayer != null && !gameEnded)
             {
                 Win();
             }
@@ -265,7 +266,6 @@ public class GameManager : MonoBehaviour
         if (!gameEnded)
         {
             ZPlayerPrefs.SetInt("Matches Loss", ZPlayerPrefs.GetInt("Matches Loss") + 1);
-            ZPlayerPrefs.Save();
             //REWARDED ADS
             if (!PlayerPrefs.HasKey("NoAds"))
             {
@@ -274,6 +274,7 @@ public class GameManager : MonoBehaviour
             //REWARD COINS
             int coin = playersKilled * 100 + 100;
             ZPlayerPrefs.SetInt("BC Coins", ZPlayerPrefs.GetInt("BC Coins") + coin);
+            ZPlayerPrefs.Save();
             endMatchCoinsText.text = "+" + coin.ToString();
             //CLOSE
             gameEnded = true;
@@ -297,7 +298,6 @@ public class GameManager : MonoBehaviour
         if (!gameEnded)
         {
             ZPlayerPrefs.SetInt("Matches Won", ZPlayerPrefs.GetInt("Matches Won") + 1);
-            ZPlayerPrefs.Save();
             //REWARDED ADS
             if (!PlayerPrefs.HasKey("NoAds"))
             {
@@ -306,6 +306,7 @@ public class GameManager : MonoBehaviour
             //REWARD COINS
             int coin = playersKilled * 100 + 600;
             ZPlayerPrefs.SetInt("BC Coins", ZPlayerPrefs.GetInt("BC Coins") + coin);
+            ZPlayerPrefs.Save();
             endMatchCoinsText.text = "+" + coin.ToString();
             //CLOSE
             gameEnded = true;
@@ -323,7 +324,9 @@ public class GameManager : MonoBehaviour
         killFeed.text = "KILLED " + killed;
         playersKilledCount.gameObject.SetActive(true);
         playersKilledCount.text = playersKilled.ToString() + " KILLS";
-        StartCoroutine(HideKillFeed());
+        if (hideKillFeed != null)
+            StopCoroutine(hideKillFeed);
+        hideKillFeed = StartCoroutine(HideKillFeed());
     }
 
     IEnumerator HideKillFeed()
@@ -542,11 +545,11 @@ public class GameManager : MonoBehaviour
         painImage.color = new Color(0.25f, 0, 0, 1);
         if (Random.value > 0.5f)
         {
-            localPlayer.GetComponent<Look>().Recoil(Random.Range(-1, 1), 0);
+            localPlayer.GetComponent<Look>().Recoil(Random.Range(-1f, 1f), 0);
         }
         else
         {
-            localPlayer.GetComponent<Look>().Recoil(Random.Range(-1, 1), 1);
+            localPlayer.GetComponent<Look>().Recoil(Random.Range(-1f, 1f), 1);
         }
         PainSound();
     }

@@ -497,7 +497,7 @@ public class LoadoutManager : MonoBehaviour
         {
             if (lastSelectedSkinName == "Default")
             {
-                PlayerPrefs.SetInt("M1911", 0);
+                PlayerPrefs.SetInt("M1911Skin", 0);
             }
             else if (lastSelectedSkinName == "Elite")
             {

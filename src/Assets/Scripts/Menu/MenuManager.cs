@@ -51,7 +51,7 @@ public class MenuManager : MonoBehaviour
 			PlayerPrefs.SetInt("Resolution Height", Screen.currentResolution.height);
 			PlayerPrefs.SetFloat("Resolution Scale", 100);
 		}
-		connectingTime = Random.Range(1, 2);
+		connectingTime = Random.Range(1.0f, 2.0f);
 		Application.targetFrameRate = 60;
 		QualitySettings.vSyncCount = 0;
 		QualitySettings.antiAliasing = 0;

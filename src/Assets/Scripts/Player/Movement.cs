@@ -190,6 +190,7 @@ public class Movement : MonoBehaviour
 				{
 					fingerID = touch.fingerId;
 					initialPosition = touch.position;
+					currentPosition = touch.position;
 					showJoystick = true;
 				}
 			}

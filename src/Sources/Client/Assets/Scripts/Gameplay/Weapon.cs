@@ -124,6 +124,9 @@ public class Weapon : MonoBehaviour {
 
 	void OnEnable () {
 
+		canShoot = true;
+		reloading = false;
+
 		manager = GameObject.FindGameObjectWithTag ("Manager").GetComponent<GameManager> ();
 
 		control = GameObject.FindGameObjectWithTag ("Manager").GetComponent<ControlManager> ();
@@ -235,8 +238,8 @@ public class Weapon : MonoBehaviour {
 
 				StartCoroutine (NextShoot ());
 
-				transform.root.GetComponent<Look> ().Recoil (currentRecoil.x, 0);
-				transform.root.GetComponent<Look> ().Recoil (Random.Range (-currentRecoil.y, currentRecoil.y), 1);
+				transform.root.GetComponent<Look> ().Recoil (currentRecoil.y, 0);
+				transform.root.GetComponent<Look> ().Recoil (Random.Range (-currentRecoil.x, currentRecoil.x), 1);
 
 				currentMagazine--;
 
